@@ -1,0 +1,99 @@
+using System;
+using System.IO;
+
+namespace OhymosNet
+{
+
+    /// <summary>
+    /// File input port for float values. Each value is scaled by the factor in force when its line
+    /// is read.
+    /// </summary>
+    public class OhInputFileFloat : OhInputFile
+    {
+        public override string DataType
+        {
+            get
+            {
+                return "float";
+            }
+
+        }
+        public override void init(string aFileName)
+        {
+            base.init(aFileName);
+
+        }
+
+        /// <summary>
+        /// The factor defaults to 1.0 until a "#&amp; multiply" line sets it. It persists across
+        /// rereads of the file.
+        /// </summary>
+        protected internal double _mulfactor = 1.0;
+
+        public OhInputFileFloat()
+            : base()
+        {
+            this._className = "OhInputFileFloat";
+        }
+
+        public OhInputFileFloat(string aFileName)
+            : base(aFileName)
+        {
+            this._className = "OhInputFileFloat";
+        }
+
+
+        /// <summary>
+        /// The scale factor is applied per line, so a multiply line affects only the data lines
+        /// after it in the file.
+        /// </summary>
+        public override OhDataPack makeDataPack(string aDataStr)
+        {
+            OhDataPackFloat dp = new OhDataPackFloat(aDataStr);
+            dp.multiply(this._mulfactor);
+            return dp;
+        }
+
+        /// <summary>
+        /// Accepts "dctvec" and "multiply". "#&amp; multiply 2" doubles every later value. A bad
+        /// number throws FormatException from Double.Parse.
+        /// </summary>
+        public override void parseSpecLine(string aSpecLine)
+        {
+            System.Text.RegularExpressions.Regex re = new System.Text.RegularExpressions.Regex("(\\w+) ");
+            System.Text.RegularExpressions.Match ma = re.Match(aSpecLine.Substring(3, aSpecLine.Length - 3));
+            if (ma.Success)
+            {
+                string optStr = ma.Groups[1].ToString();
+                string valueStr = aSpecLine.Substring(3 + optStr.Length);
+                if (optStr.ToLower().Equals("dctvec"))
+                {
+                    this.DctVec = DataConnectionTypeOption.parseDctVec(valueStr);
+                }
+                else if (optStr.ToLower().Equals("multiply"))
+                {
+                    this._mulfactor = Double.Parse(valueStr);
+                }
+                else
+                {
+                    throw new OhError("OhError wad detected." + OhObject.NEWLINE + " File: " + this._objectName + "." + OhObject.NEWLINE + " in:   " + aSpecLine + OhObject.NEWLINE + " Unrecognized option: " + optStr + OhObject.NEWLINE);
+                }
+            }
+            else
+            {
+                throw new OhError("OhError wad detected." + OhObject.NEWLINE + " File: " + this._objectName + "." + OhObject.NEWLINE + " Illegal option line: " + aSpecLine + OhObject.NEWLINE);
+            }
+        }
+
+        /// <summary>
+        /// Strings pushed directly are scaled with the same factor as file lines.
+        /// </summary>
+        public override void sendByString(string aDataStr)
+        {
+            OhDataPackFloat dp = new OhDataPackFloat(aDataStr);
+            dp.multiply(this._mulfactor);
+            this.dataPackStock(dp);
+        }
+
+    }
+}
