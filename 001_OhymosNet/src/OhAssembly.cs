@@ -123,9 +123,9 @@ namespace OhymosNet
 
       try
       {
-        // OHYMOS_LIB is read from the user-level environment only, as a ';'-separated list of
+        // OHYMOS_LIB is read from the process environment, as a ';'-separated list of
         // directories.
-        string envpath = Environment.GetEnvironmentVariable("OHYMOS_LIB", EnvironmentVariableTarget.User);
+        string envpath = Environment.GetEnvironmentVariable("OHYMOS_LIB");
         if (envpath == null) return;
 
         string[] stdel = { ";" };
@@ -167,7 +167,7 @@ namespace OhymosNet
       SortedDictionary<string, Assembly> sdic = new SortedDictionary<string, Assembly>(aDic);
 
       Regex res_classname = new Regex(@"^(OhymosNet\.)(\w+)");
-      Regex res_dll_filename = new Regex(@"^(.+\\)(\w+\.\w+)$");
+      Regex res_dll_filename = new Regex(@"^(.+[\\/])(\w+\.\w+)$");
 
       foreach (KeyValuePair<string, Assembly> pair in sdic)
       {
@@ -176,7 +176,7 @@ namespace OhymosNet
         Match m_class = res_classname.Match(key);
         Match m_dll = res_dll_filename.Match(value);
         // Only classes in the OhymosNet namespace are listed, and only when their assembly path
-        // contains a backslash directory part.
+        // contains a directory part ending in '\' or '/'.
         if (m_class.Success && m_dll.Success)
         {
           // Column widths for OhAllignText: the second column starts at position 30.

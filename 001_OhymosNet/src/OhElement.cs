@@ -1029,9 +1029,9 @@ namespace OhymosNet
             aSw.Write(")" + OhObject.NEWLINE);
         }
         /// <summary>
-        /// Reads DataString as, for each send port in order: its index, a stock count, then three
-        /// words per stock item. For example, "0 2 a b c d e f 1 0" gives port 0 two items and port
-        /// 1 none. An index out of order throws. Read and format errors are only printed, so the
+        /// Reads DataString as, for each send port in order: its index, a stock count, then four
+        /// words per stock item. For example, "0 2 a b c d e f g h 1 0" gives port 0 two items and
+        /// port 1 none. An index out of order throws. Read and format errors are only printed, so the
         /// stock restored up to that point is kept.
         /// </summary>
         public virtual void restoreSendPortStock()
@@ -1052,9 +1052,9 @@ namespace OhymosNet
                     restoredStockNb = int.Parse(sr.readWord());
                     for (int i1 = 0; i1 < restoredStockNb; i1++)
                     {
-                        // Each stock item is three space-joined words handed to the port as one
-                        // string.
-                        str = sr.readWord() + " " + sr.readWord() + " " + sr.readWord();
+                        // Each stock item is four space-joined words (year tsec frac value) handed
+                        // to the port as one string.
+                        str = sr.readWord() + " " + sr.readWord() + " " + sr.readWord() + " " + sr.readWord();
                         ((OhSendPort)this._sendPortArray[i0]).sendByString(str);
                     }
                 }

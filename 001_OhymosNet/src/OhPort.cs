@@ -168,7 +168,7 @@ namespace OhymosNet
         /// </summary>
         public virtual void init(System.String aPortName, int aPortNum, OhStreamReader aSr)
         {
-            base.init(aPortName, aPortNum);
+            init(aPortName, aPortNum);
         }
 
 
