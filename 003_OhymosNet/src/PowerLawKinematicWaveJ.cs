@@ -35,6 +35,30 @@ namespace OhymosNet
 		public double[] _qNext; // nos
 		public InitialStateDataType _isdt;
 		/// <summary>
+		/// Reads the upstream input count and then the lateral input count.
+		/// </summary>
+		public override void init(string aObjName, int aObjNum, OhStreamReader aSr)
+		{
+			int a;
+			int b;
+			try
+			{
+				aSr.skipWhites();
+				a = Int32.Parse(aSr.readWord());
+				aSr.skipWhites();
+				b = Int32.Parse(aSr.readWord());
+			}
+			catch (System.IO.IOException)
+			{
+				throw new OhError(oPrintString("\t"));
+			}
+			catch (System.FormatException)
+			{
+				throw new OhError(oPrintString("\t"));
+			}
+			init(aObjName, aObjNum, null, a, b);
+		}
+		/// <summary>
 		/// Negative input counts are treated as zero; ports are created before the base init reads
 		/// aDataStr.
 		/// </summary>
@@ -103,12 +127,89 @@ namespace OhymosNet
 		{
 			register(_sp);
 		}
+		/// <summary>
+		/// Reads a, m, stream length, section count, dt, theta, qLevel, epsilon, then one
+		/// coefficient per upstream input and one per lateral input.
+		/// </summary>
+		public override void setParameter(OhStreamReader aSr)
+		{
+			try
+			{
+				aSr.skipWhites();
+				_a = Double.Parse(aSr.readWord());
+				_m = Double.Parse(aSr.readWord());
+				_lengthOfStream = Double.Parse(aSr.readWord());
+				_numOfSepStream = Int32.Parse(aSr.readWord());
+				_dt = new OhTime(Double.Parse(aSr.readWord()));
+				_theta = Double.Parse(aSr.readWord());
+				_qLevel = Double.Parse(aSr.readWord());
+				_epsilon = Double.Parse(aSr.readWord());
+				_qCrnt = new double[_numOfSepStream + 1];
+				_qNext = new double[_numOfSepStream + 1];
+				for (int j = 0; j < _numOfUpIn; j++)
+				{
+					aSr.skipWhites();
+					_cUpIn[j] = Double.Parse(aSr.readWord());
+				}
+				for (int j = 0; j < _numOfLateralIn; j++)
+				{
+					aSr.skipWhites();
+					_cLateralIn[j] = Double.Parse(aSr.readWord());
+				}
+			}
+			catch (System.IO.IOException)
+			{
+				throw new OhError(oPrintString("\t"));
+			}
+			catch (System.FormatException)
+			{
+				throw new OhError(oPrintString("\t"));
+			}
+			_dx = _lengthOfStream / _numOfSepStream;
+		}
+		/// <summary>
+		/// Reads "year tsec frac" (a year above 0 sets the current time), then a flag: 0 with the
+		/// downstream end value only, else one value for each section 1 to N.
+		/// </summary>
+		public override void setInitialState(OhStreamReader aSr)
+		{
+			try
+			{
+				aSr.skipWhites();
+				int year = Int32.Parse(aSr.readWord());
+				long tsec = Int64.Parse(aSr.readWord());
+				double frac = Double.Parse(aSr.readWord());
+				if (year > 0)
+					_currentTime = new OhTimePoint(year, tsec, frac);
+				aSr.skipWhites();
+				if (Int32.Parse(aSr.readWord()) == 0)
+				{
+					_isdt = InitialStateDataType.ONLY_DOWN_STREAM_END;
+					aSr.skipWhites();
+					_qCrnt[_numOfSepStream] = Double.Parse(aSr.readWord());
+				}
+				else
+				{
+					_isdt = InitialStateDataType.EVERY_SECTION;
+					for (int i = 1; i <= _numOfSepStream; i++)
+						_qCrnt[i] = Double.Parse(aSr.readWord());
+				}
+			}
+			catch (System.IO.IOException)
+			{
+				throw new OhError("Error in setInitialState().", oPrintString("\t"));
+			}
+			catch (System.FormatException)
+			{
+				throw new OhError("Error in setInitialState().", oPrintString("\t"));
+			}
+		}
 		public override bool initialOutput()
 		{
 			if (_numOfUpIn == 0)
 			{
 				_qCrnt[0] = 0.0;
-				if (_isdt == InitialStateDataType.DATA_STATIC)
+				if (_isdt == InitialStateDataType.ONLY_DOWN_STREAM_END)
 				{
 					for (int i = 1; i < _numOfSepStream; ++i)
 						_qCrnt[i] = (_qCrnt[_numOfSepStream] * i) / _numOfSepStream;
@@ -123,10 +224,10 @@ namespace OhymosNet
 						return false;
 					q1new += _cUpIn[i] * _rpUpIn[i].getData(_currentTime);
 				}
-				if (_isdt == InitialStateDataType.DATA_STATIC)
+				if (_isdt == InitialStateDataType.ONLY_DOWN_STREAM_END)
 				{
 					for (int i = 0; i < _numOfSepStream; ++i)
-						_qCrnt[i] = (_qCrnt[_numOfSepStream] * i + q1new * (_numOfSepStream - 1)) / _numOfSepStream;
+						_qCrnt[i] = (_qCrnt[_numOfSepStream] * i + q1new * (_numOfSepStream - i)) / _numOfSepStream;
 				}
 			}
 			_sp.CommentString = "(Year Tsec(sec) Frac(sec)) discharge(m**3/sec)";
@@ -224,7 +325,7 @@ namespace OhymosNet
 		{
 			return "Powerlaw kinematic wave model";
 		}
-		public override System.Object MemberwiseClone()
+		public new System.Object MemberwiseClone()
 		{
 			return base.MemberwiseClone();
 		}
