@@ -85,7 +85,7 @@ namespace OhymosNet.Tests
 				File.WriteAllText(Path.Combine(dir, v + ".db"), "localhost\nohdb\nyr mo dy hr mi se\n" + v + "v\n");
 			string[] login = { "ユーザーIDを入力", "ohymos", "パスワードを入力", "ohymos" };
 			var (code, output) = Driver.Run("OhymosNet", dir, "typed.scf river", null, MainProgramTests.Join(
-				MainProgramTests.Join(new[] { "Return", "", ">", "1" }, MainProgramTests.Join(login, MainProgramTests.Join(login, login))), Step));
+				new[] { "Return", "", ">", "1" }, login, login, login, Step));
 			Assert.Equal(0, code);
 			Assert.Equal(new[] { "2000 0 0 1.5", "2000 600 0 2.5" }, Driver.Data(dir, "tf.txt"));
 			Assert.Equal(new[] { "2000 0 0 7", "2000 600 0 8" }, Driver.Data(dir, "ti.txt"));

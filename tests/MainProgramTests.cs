@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using Xunit;
 
 namespace OhymosNet.Tests
@@ -11,12 +12,9 @@ namespace OhymosNet.Tests
 			return Join(head, new[] { "Return", "", ">", "1", ">", "0 1 0 0 0.0", ">", "600 0.0", ">", "y" });
 		}
 
-		public static string[] Join(string[] a, string[] b)
+		public static string[] Join(params string[][] parts)
 		{
-			var r = new string[a.Length + b.Length];
-			a.CopyTo(r, 0);
-			b.CopyTo(r, a.Length);
-			return r;
+			return parts.SelectMany(p => p).ToArray();
 		}
 
 		[Fact]
