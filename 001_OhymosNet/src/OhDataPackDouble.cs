@@ -20,7 +20,7 @@ namespace OhymosNet
 
 		/// <summary>
 		/// Reads whitespace-separated year, tsec, frac and value in that order; a parse failure is
-		/// printed to the console, leaving earlier fields set and the value at 0.
+		/// printed to the console and thrown on.
 		/// </summary>
 		public OhDataPackDouble(string aDataStr)
 		{
@@ -44,6 +44,7 @@ namespace OhymosNet
 			catch (FormatException e)
 			{
 				Console.WriteLine(e.StackTrace);
+				throw;
 			}
 
 			_dataValue = dataValue;

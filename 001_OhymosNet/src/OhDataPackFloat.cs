@@ -45,8 +45,7 @@ namespace OhymosNet
         {
             float dataValue = 0;
 
-            // Parse failures are written to the console and not rethrown. Fields parsed before the
-            // failing word keep their values, and the value stays 0.
+            // Parse failures are written to the console and thrown on.
             try
             {
                 OhStringReader OhSReader = new OhStringReader(aDataStr);
@@ -62,6 +61,7 @@ namespace OhymosNet
             catch (FormatException nfe)
             {
                 Console.WriteLine(nfe.StackTrace);
+                throw;
             }
 
             // The value is assigned once, after parsing, so a failure part-way through always

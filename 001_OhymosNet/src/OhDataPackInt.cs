@@ -41,9 +41,9 @@ namespace OhymosNet
         }
 
         /// <summary>
-        /// Expects "year tsec frac value" separated by whitespace. On an IOException or
-        /// FormatException the stack trace is printed and construction still completes. The value
-        /// is then 0, and only the time fields parsed before the failure are set.
+        /// Expects "year tsec frac value" separated by whitespace. On an IOException the stack trace
+        /// is printed and construction still completes, with the value 0 and only the time fields
+        /// parsed before the failure set. A FormatException is printed and thrown on.
         /// </summary>
         public OhDataPackInt(string aDataStr)
             : base()
@@ -65,6 +65,7 @@ namespace OhymosNet
             catch (System.FormatException fe)
             {
                 System.Console.WriteLine(fe.StackTrace);
+                throw;
             }
             this._dataValue = dataValue;
         }

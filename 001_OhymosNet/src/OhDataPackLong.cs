@@ -21,9 +21,8 @@ namespace OhymosNet
 			_dataValue = aDataValue;
 		}
 		/// <summary>
-		/// A parse failure only prints the stack trace, so the value stays 0 and any time fields
-		/// not yet set keep their earlier values. A missing word passes null to Parse, which throws
-		/// ArgumentNullException, and that one is not caught.
+		/// A parse failure prints the stack trace and is thrown on. A missing word passes null to
+		/// Parse, which throws ArgumentNullException, and that one is not caught.
 		/// </summary>
 		public OhDataPackLong(String aDataStr)
 		{
@@ -45,6 +44,7 @@ namespace OhymosNet
 			catch (FormatException fe)
 			{
 				Console.WriteLine(fe.StackTrace);
+				throw;
 			}
 			_dataValue = val;
 		}
@@ -85,12 +85,11 @@ namespace OhymosNet
 		}
 
 		/// <summary>
-		/// The factor is truncated before multiplying: 1.5 acts as 1 and 0.5 as 0, so fractional
-		/// scaling is lost.
+		/// The product is truncated toward zero, e.g. 7 × 0.5 gives 3.
 		/// </summary>
 		public virtual void  multiply(double aFactor)
 		{
-			_dataValue *= (long) aFactor;
+			_dataValue = (long) (_dataValue * aFactor);
 		}
   
 		public override String ToString()

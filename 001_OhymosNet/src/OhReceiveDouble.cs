@@ -156,13 +156,13 @@ namespace OhymosNet
 			}
 			else if (aDct == DataConnectionType.PULSE)
 			{
-				// A pulse has a value only at a sample time. Any other time, including times
-				// outside the span, gives zero.
-				if (aT.CompareTo(ST) <= 0)
+				// A pulse has a value only at a sample time, the first and last included. Any other
+				// time, including times outside the span, gives zero.
+				if (aT.CompareTo(ST) < 0)
 				{
 					dataValue = 0;
 				}
-				else if (aT.CompareTo(ET) >= 0)
+				else if (aT.CompareTo(ET) > 0)
 				{
 					dataValue = 0;
 				}
@@ -442,16 +442,15 @@ namespace OhymosNet
 					}
 					else
 					{
-						// On an exact hit, dummy already points at the sample at aT1, so that
-						// pulse is counted.
+						// On an exact hit the pulse at aT1 is skipped: the sum starts after it.
 						n2 = dummy + 1;
 						break;
 					}
 				}
 
-				// Adds every pulse from dummy up to and including aT2. If aT1 falls between
-				// samples, dummy is left at the last midpoint that was probed.
-				for (; dummy < numOfDp; dummy++)
+				// Adds every pulse after aT1 up to and including aT2, from n2, the first sample
+				// after aT1.
+				for (dummy = n2; dummy < numOfDp; dummy++)
 				{
 					IOhTimePointImmutable T2 = ((OhDataPackDouble) (dpArray[dummy])).DataTime;
 					double y3 = ((OhDataPackDouble) (dpArray[dummy])).DataValue;
@@ -618,8 +617,7 @@ namespace OhymosNet
 		}
 		/// <summary>
 		/// When the span has zero width, the mean falls back to the point value so that it never
-		/// divides by zero. getDataSum swaps reversed bounds, but the divisor here keeps its sign,
-		/// so a reversed span gives a negative mean.
+		/// divides by zero. getDataSum swaps reversed bounds, so the divisor is the span's length.
 		/// </summary>
 		public double getMeanData(OhTimePoint aT1, OhTimePoint aT2, System.Collections.ArrayList aDctVec)
 		{
@@ -629,7 +627,7 @@ namespace OhymosNet
 			}
 			else
 			{
-				return getDataSum(aT1, aT2, aDctVec) / ((OhTimePoint.sub(aT2, aT1)).toDouble());
+				return getDataSum(aT1, aT2, aDctVec) / System.Math.Abs((OhTimePoint.sub(aT2, aT1)).toDouble());
 			}
 		}
 
@@ -641,7 +639,7 @@ namespace OhymosNet
 			}
 			else
 			{
-				return getDataSum(aT1, aT2) / ((OhTimePoint.sub(aT2, aT1)).toDouble());
+				return getDataSum(aT1, aT2) / System.Math.Abs((OhTimePoint.sub(aT2, aT1)).toDouble());
 			}
 		}
 	}

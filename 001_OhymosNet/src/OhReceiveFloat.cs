@@ -200,12 +200,12 @@ namespace OhymosNet
 			}
 			else if (lDct == DataConnectionType.PULSE) { 
 				// 孤立点
-				if (aT.CompareTo(lDataTimeStart) <= 0) {
-					// 指定時刻が一番前の時には、0を返します。
+				if (aT.CompareTo(lDataTimeStart) < 0) {
+					// 指定時刻が先頭より前の時には、0を返します。
 					lRet = 0.0F;
 				}
-				else if(aT.CompareTo(lDataTimeEnd) >= 0) {
-					// 指定時刻が一番後ろの時には、0を返します。
+				else if(aT.CompareTo(lDataTimeEnd) > 0) {
+					// 指定時刻が最後より後の時には、0を返します。
 					lRet = 0.0F;
 				}
 				else {
@@ -555,16 +555,15 @@ namespace OhymosNet
 						lDataTimeEnd = lMedianTime;
 					}
 					else {
-						// After an exact hit, index is the hit sample, so the pulse at aT1 is
-						// counted.
+						// After an exact hit, the pulse at aT1 is skipped: the sum starts after it.
 						lPointIndexB = index + 1;
 						break;
 					}
 				}
 				float lValue = 0.0F;
-				// Pulses are counted from the search position on while their time is <= aT2; the
-				// sum is a count of values, not an area.
-				for (; index < lArraySize; index++) {
+				// Pulses after aT1 are counted from lPointIndexB on while their time is <= aT2;
+				// the sum is a count of values, not an area.
+				for (index = lPointIndexB; index < lArraySize; index++) {
 					IOhTimePointImmutable lTime = ((OhDataPackFloat)lArray[index]).DataTime;
 					lValue = ((OhDataPackFloat)lArray[index]).DataValue;
 					if (lTime.CompareTo(aT2) > 0) {
@@ -768,7 +767,7 @@ namespace OhymosNet
 			if (aT2.CompareTo(aT1)==0)
 				return getData(aT2, aDctVec);
 			else
-				return (getDataSum(aT1, aT2, aDctVec) / (float)(OhTimePoint.sub(aT2, aT1).toDouble()));
+				return (getDataSum(aT1, aT2, aDctVec) / (float)Math.Abs(OhTimePoint.sub(aT2, aT1).toDouble()));
 		}
 
 		/// <summary> 平均値を求める </summary>
@@ -781,7 +780,7 @@ namespace OhymosNet
 			if (aT2.CompareTo(aT1)==0)
 				return getData(aT2);
 			else
-				return (getDataSum(aT1, aT2) / (float)(OhTimePoint.sub(aT2, aT1).toDouble()));
+				return (getDataSum(aT1, aT2) / (float)Math.Abs(OhTimePoint.sub(aT2, aT1).toDouble()));
 		}
 
 	}

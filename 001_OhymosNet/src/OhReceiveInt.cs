@@ -170,11 +170,11 @@ namespace OhymosNet
          }
       } else if(dct == DataConnectionType.PULSE){
 
-      // A pulse is nonzero only exactly at a pack time. Times at or beyond either end give 0, even
-      // when they equal the first or last pack time.
-      if(aT.CompareTo(start_time) <= 0) {
+      // A pulse is nonzero only exactly at a pack time, the first and last included. Times beyond
+      // either end give 0.
+      if(aT.CompareTo(start_time) < 0) {
 	       result = 0;
-		 } else if(aT.CompareTo(end_time) >= 0){
+		 } else if(aT.CompareTo(end_time) > 0){
 	       result = 0;
 		 } else {
 	       int tmp_start_index = 0;
@@ -202,8 +202,7 @@ namespace OhymosNet
 		        }
 	       }
 
-	       // After the search, aT lies strictly between two packs, so this branch normally yields
-	       // 0.
+	       // After the search, aT equals one of the two packs, or lies between them and yields 0.
 	       if(aT.CompareTo(tmp_start_time) == 0) result = ((OhDataPackInt)datapacks[tmp_start_index]).DataValue;
 	       else if(aT.CompareTo(tmp_end_time) == 0) result = ((OhDataPackInt)datapacks[tmp_end_index]).DataValue;
 	       else result = 0;
@@ -493,17 +492,16 @@ namespace OhymosNet
 		     tmp_end_index = fs;
 		     tmp_end_time=tmp_t;
 		   } else {
-		     // On an exact hit at aT1, fs still points at the matching pack, so the pack at aT1 is
-		     // counted.
+		     // On an exact hit at aT1, the pack at aT1 is skipped: the sum starts after it.
 		     tmp_end_index=fs+1;
 		     break;
 		   }
 	     }
 
 	     int tmp_value=0;
-	     // Adds the values of packs from fs up to and including aT2. When there is no exact hit,
-	     // fs is the last probed midpoint, which may lie before aT1.
-	     for(;fs<numDatapack;fs++){
+	     // Adds the values of packs after aT1 up to and including aT2, from tmp_end_index, the
+	     // first pack after aT1.
+	     for(fs=tmp_end_index;fs<numDatapack;fs++){
              IOhTimePointImmutable my_t=((OhDataPackInt)datapacks[fs]).DataTime;
 		   tmp_value=((OhDataPackInt)datapacks[fs]).DataValue;
 		   if(my_t.CompareTo(aT2)>0) break;
@@ -698,15 +696,14 @@ namespace OhymosNet
 	 {
 	   // An empty interval returns the point value instead of dividing by zero.
 	   if(aT2.CompareTo(aT1)==0) return getData(aT2,aDctVec);
-      // Integer mean: the sum is divided by the span truncated to int. A span under 1 truncates to
-      // 0 and the division throws DivideByZeroException.
-      return getDataSum(aT1,aT2,aDctVec)/(int)OhTimePoint.sub(aT2,aT1).toDouble();
+      // Integer mean: the sum over the span's length, truncated toward zero.
+      return (int)(getDataSum(aT1,aT2,aDctVec)/Math.Abs(OhTimePoint.sub(aT2,aT1).toDouble()));
 	 }
 
     public int getMeanData(OhTimePoint aT1, OhTimePoint aT2)
 	 {
 	   if(aT2.CompareTo(aT1)==0) return getData(aT2);
-      return getDataSum(aT1,aT2)/(int)OhTimePoint.sub(aT2,aT1).toDouble();
+      return (int)(getDataSum(aT1,aT2)/Math.Abs(OhTimePoint.sub(aT2,aT1).toDouble()));
     }
 
 	#endregion method

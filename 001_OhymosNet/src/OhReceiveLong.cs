@@ -171,13 +171,12 @@ namespace OhymosNet
 			}
 			else if (dct == DataConnectionType.PULSE)
 			{
-					// Outside the open span between the first and last sample times the pulse
-					// reads 0.
-					if (aT.CompareTo(TFirst) <= 0)
+					// Outside the span from the first to the last sample time the pulse reads 0.
+					if (aT.CompareTo(TFirst) < 0)
 					{
 						mData = 0;
 					}
-					else if (aT.CompareTo(TLast) >= 0)
+					else if (aT.CompareTo(TLast) > 0)
 					{
 						mData = 0;
 					}
@@ -744,8 +743,8 @@ namespace OhymosNet
 		}
 
 		/// <summary>
-		/// Mean is sum over duration, e.g. sum 1500 over 10 gives 150; the duration is truncated to
-		/// a whole number before the integer division, and equal bounds return the point value.
+		/// Mean is sum over the length of the span, e.g. sum 1500 over 10 gives 150, truncated
+		/// toward zero; equal bounds return the point value.
 		/// </summary>
 		public long getMeanData(OhTimePoint aT1, OhTimePoint aT2, ArrayList aDctVec)
 		{
@@ -753,7 +752,7 @@ namespace OhymosNet
 			{
 				return getData(aT2, aDctVec);
 			}
-			return getDataSum(aT1, aT2, aDctVec) / (long)OhTimePoint.sub(aT2, aT1).toDouble();
+			return (long)(getDataSum(aT1, aT2, aDctVec) / Math.Abs(OhTimePoint.sub(aT2, aT1).toDouble()));
 		}
 
 		/// <summary>
@@ -765,7 +764,7 @@ namespace OhymosNet
 			{
 				return getData(aT2);
 			}
-			return getDataSum(aT1, aT2) / (long)OhTimePoint.sub(aT2, aT1).toDouble();
+			return (long)(getDataSum(aT1, aT2) / Math.Abs(OhTimePoint.sub(aT2, aT1).toDouble()));
 		}
 	}
 }

@@ -124,20 +124,20 @@ namespace OhymosNet
 		}
 
 	    /// <summary>
-	    /// With an empty buffer this returns the minimum time point and NewestDataTime returns the
-	    /// maximum, so a range check against them fails instead of throwing.
+	    /// With an empty buffer this returns the maximum time point and NewestDataTime returns the
+	    /// minimum, so a range check against them fails instead of throwing.
 	    /// </summary>
 	    public override IOhTimePointImmutable OldestDataTime
 	    {
 	        get
 	        {
-	            return _numberOfDataPacks > 0 ? ((OhDataPack) _dataPackArray[0]).DataTime : OhTimePoint.OhTimePointMin;
+	            return _numberOfDataPacks > 0 ? ((OhDataPack) _dataPackArray[0]).DataTime : OhTimePoint.OhTimePointMax;
 	        }
 	    }
 
 	    public override IOhTimePointImmutable NewestDataTime
 	    {
-            get { return _numberOfDataPacks > 0 ? ((OhDataPack)_dataPackArray[_numberOfDataPacks - 1]).DataTime : OhTimePoint.OhTimePointMax; }
+            get { return _numberOfDataPacks > 0 ? ((OhDataPack)_dataPackArray[_numberOfDataPacks - 1]).DataTime : OhTimePoint.OhTimePointMin; }
 	    }
 
 	    /// <summary>

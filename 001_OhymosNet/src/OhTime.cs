@@ -297,15 +297,23 @@ namespace OhymosNet
 			}
 		}
 
-		public bool Equals(object anObj)
+		public override bool Equals(object anObj)
 		{
 			if ( anObj != null && anObj is IOhTimeImmutable) {
 				// Exact comparison of both parts. Differently normalized values with the same
 				// total compare unequal.
-				if ( ( (OhTime)anObj).Sec == this._sec && ( (OhTime)anObj).Frac == this._frac ) 
+				if ( ( (IOhTimeImmutable)anObj).Sec == this._sec && ( (IOhTimeImmutable)anObj).Frac == this._frac ) 
 					return true;
 			}
 			return false;
+		}
+
+		/// <summary>
+		/// Equal values give equal hash codes, as Equals needs in a hashed collection.
+		/// </summary>
+		public override int GetHashCode()
+		{
+			return _sec.GetHashCode() ^ _frac.GetHashCode();
 		}
 
 		public bool equals(object anObj, double anEps)
@@ -313,8 +321,8 @@ namespace OhymosNet
 			if ( anObj != null && anObj is IOhTimeImmutable) {
 				// Only the fractional parts get the tolerance, so the second counts must match
 				// exactly.
-				if ( ( (OhTime)anObj).Sec == this._sec && 
-					System.Math.Abs(((OhTime)anObj).Frac - this._frac) < anEps ) 
+				if ( ( (IOhTimeImmutable)anObj).Sec == this._sec && 
+					System.Math.Abs(((IOhTimeImmutable)anObj).Frac - this._frac) < anEps ) 
 					return true;
 			}
 			return false;

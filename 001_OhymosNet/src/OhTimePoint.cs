@@ -356,17 +356,16 @@ namespace OhymosNet
 
 
 		/// <summary>
-		/// The type test accepts any IOhTimePointImmutable, but the cast that follows needs an
-		/// OhTimePoint, so another implementation throws InvalidCastException. _oneYearInSec takes
-		/// no part in equality.
+		/// Any IOhTimePointImmutable is compared by its year, second and fraction. _oneYearInSec
+		/// takes no part in equality.
 		/// </summary>
 		public override bool Equals(System.Object arg)
 		{
 			if (arg == null || ! (arg is IOhTimePointImmutable))
 				return false;
-			if (_year == ((OhTimePoint)arg)._year &&
-				_tsec == ((OhTimePoint)arg)._tsec &&
-				_frac == ((OhTimePoint)arg)._frac)
+			if (_year == ((IOhTimePointImmutable)arg).Year &&
+				_tsec == ((IOhTimePointImmutable)arg).Tsec &&
+				_frac == ((IOhTimePointImmutable)arg).Frac)
 				return true;
 			else
 				return false;
@@ -381,9 +380,9 @@ namespace OhymosNet
         {
             if (anObj == null || !(anObj is IOhTimePointImmutable))
                 return false;
-            if (_year == ((OhTimePoint)anObj)._year &&
-                _tsec == ((OhTimePoint)anObj)._tsec &&
-                System.Math.Abs(((OhTimePoint)anObj)._frac - _frac) < anEps)
+            if (_year == ((IOhTimePointImmutable)anObj).Year &&
+                _tsec == ((IOhTimePointImmutable)anObj).Tsec &&
+                System.Math.Abs(((IOhTimePointImmutable)anObj).Frac - _frac) < anEps)
                 return true;
             else
                 return false;
@@ -664,15 +663,13 @@ namespace OhymosNet
 
 			if (ayear == byear)
 			{
-				// Within one year the seconds use Abs, but the fraction difference below is
-				// signed. If aT is earlier, the sign of the seconds and the sign of the fraction
-				// do not agree.
-				sec = System.Math.Abs(atsec - btsec);
+				// Within one year the seconds and the fraction difference below are both signed.
+				sec = atsec - btsec;
 			}
 			else if (ayear < byear)
 			{
-				// ayear < byear gives a positive count from aT to bT, which is the time bT - aT
-				// and not aT - bT. E.g. aT = 2000 s0 and bT = 2001 s0 gives +31622400.
+				// ayear < byear gives a negative time aT - bT. E.g. aT = 2000 s0 and bT = 2001 s0
+				// gives -31622400.
 				for (int i = ayear; i < byear; i++)
 				{
 					if (isLeapYear(i))
@@ -680,7 +677,7 @@ namespace OhymosNet
 					else
 						sec += 31536000; // 365 day
 				}
-				sec = sec - atsec + btsec;
+				sec = atsec - btsec - sec;
 			}
 			else // ayear > byear
 			{
@@ -691,8 +688,7 @@ namespace OhymosNet
 					else
 						sec += 31536000; // 365 day
 				}
-				// ayear > byear gives the positive time aT - bT. Across years the whole-second
-				// part is always positive, whichever point comes first.
+				// ayear > byear gives the positive time aT - bT.
 				sec = sec - btsec + atsec;
 			}
 
@@ -712,15 +708,15 @@ namespace OhymosNet
 		/// <param name="aT"></param>
 		public OhTime sub(IOhTimePointImmutable aT)
 		{
-			// Same steps as the static sub(aT, bT), with this point as aT. It is positive whenever
-			// the years differ.
+			// Same steps as the static sub(aT, bT), with this point as aT. It is negative when this
+			// point is the earlier one.
 			long sec = 0;
 			int ayear = aT.Year;
 			long atsec   = aT.Tsec;
 
 			if (_year == ayear)
 			{
-				sec = System.Math.Abs(_tsec - atsec);
+				sec = _tsec - atsec;
 			}
 			else if (_year < ayear)
 			{
@@ -731,7 +727,7 @@ namespace OhymosNet
 					else
 						sec += 31536000; // 365 day
 				}
-				sec = sec - _tsec + atsec;
+				sec = _tsec - atsec - sec;
 			}
 			else // _year > ayear
 			{
