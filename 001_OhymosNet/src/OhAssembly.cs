@@ -132,25 +132,39 @@ namespace OhymosNet
         string[] tokens = envpath.Split(stdel, StringSplitOptions.RemoveEmptyEntries);
         foreach (string dir in tokens)
         {
-          string[] files = Directory.GetFiles(dir, "*.dll");
+          // A folder or a dll that cannot be read is reported and skipped, so the others are
+          // still registered.
+          string[] files;
+          try { files = Directory.GetFiles(dir, "*.dll"); }
+          catch (IOException error) { Console.Error.WriteLine(error.Message); continue; }
           foreach (string word in files)
           {
-            Assembly am = Assembly.LoadFrom(word);
-            Type[] types = am.GetTypes();
+            Assembly am;
+            Type[] types;
+            try
+            {
+              am = Assembly.LoadFrom(word);
+              types = am.GetTypes();
+            }
+            catch (Exception error) when (error is BadImageFormatException || error is FileLoadException
+              || error is ReflectionTypeLoadException)
+            {
+              Console.Error.WriteLine(word + ": " + error.Message);
+              continue;
+            }
 
             foreach (Type t in types)
             {
               // Unlike the initial scan, abstract types from external assemblies are not
               // registered in the abstract-class map. A non-abstract port subclass is checked only
               // when the type is not an element subclass.
+              // A full name already registered, e.g. from a copy of this assembly, keeps its
+              // first assembly.
               if (!t.IsAbstract && t.IsSubclassOf(typeof(OhElement)))
-                _elementAssemblyDic.Add(t.FullName, am);
+                _elementAssemblyDic.TryAdd(t.FullName, am);
               else if (!t.IsAbstract && t.IsSubclassOf(typeof(OhPort)))
-                _portAssemblyDic.Add(t.FullName, am);
-              // Dictionary.Add throws ArgumentException on a duplicate full name. Only
-              // ArgumentNullException is caught, so duplicates abort registration and propagate
-              // out of the constructor.
-              _classAssemblyDic.Add(t.FullName, am);
+                _portAssemblyDic.TryAdd(t.FullName, am);
+              _classAssemblyDic.TryAdd(t.FullName, am);
             }
           }
         }

@@ -27,8 +27,8 @@ namespace OhymosNet
       } else {
         Console.Out.WriteLine(aMessage);
         Console.Out.Write(">");
-        StreamReader stdin = new StreamReader(
-          Console.OpenStandardInput(), System.Text.Encoding.Default);
+        // Every prompt reads from the one shared Console.In, so no line read ahead is lost.
+        TextReader stdin = Console.In;
         try {
           result=stdin.ReadLine();
           Console.WriteLine();
@@ -36,9 +36,8 @@ namespace OhymosNet
           throw new OhError("Quit.");
         }
       }
-      // At end of input ReadLine returns null, and result.Equals then throws
-      // NullReferenceException rather than OhError.
-      if(result.Equals("^C")) throw new OhError("Quit.");
+      // End of input quits like "^C".
+      if(result == null || result.Equals("^C")) throw new OhError("Quit.");
       return result;
     }
 
@@ -53,8 +52,7 @@ namespace OhymosNet
       } else {
         Console.Out.WriteLine(aMessage);
         Console.Out.WriteLine("Hit return key: ");
-        StreamReader stdin =new StreamReader(
-          Console.OpenStandardInput(), System.Text.Encoding.Default);
+        TextReader stdin = Console.In;
         try {
           string s = stdin.ReadLine();
         } catch (System.IO.IOException e){

@@ -21,9 +21,10 @@ namespace OhymosNet {
             var onlyInClassMode = false;
             var argHead = 0;
             // Options are read only while the argument starts with '-'; a lone "--" ends option
-            // parsing and is left at argHead, so it is then taken as the scf file name.
+            // parsing and is skipped, so the scf file name follows it.
             while (argHead < args.Length && args[argHead][0] == '-') {
                 if (args[argHead] == "--") {
+                    argHead++;
                     break;
                 }
                 // Only the second character is examined, so "-cx" acts as "-c". A bare "-" has no
@@ -82,16 +83,16 @@ namespace OhymosNet {
             }
             // Here when normal work is required.
             Console.Out.WriteLine("OHyMoS.NET version " + _version);
+            // The exit code stays 1 unless the whole run below succeeds.
+            Environment.ExitCode = 1;
             try {
                 //------------------------------------------------------------------
                 // 計算開始の確認
                 //------------------------------------------------------------------
                 Console.Out.WriteLine("いまから計算します。Return キーを押してください。");
-                // Input is read through a second reader on the same base stream; the line read is
-                // discarded and serves only to wait for the Return key.
-                var sysin = new StreamReader(Console.OpenStandardInput(), Encoding.Default);
-                var sysin2 = new StreamReader(sysin.BaseStream, sysin.CurrentEncoding);
-                var check = sysin2.ReadLine(); // 押下を待つための入力
+                // Input is read through the shared Console.In, as every later prompt is; the line
+                // read is discarded and serves only to wait for the Return key.
+                var check = Console.In.ReadLine(); // 押下を待つための入力
                 Console.Out.WriteLine("Wait. Now, I am working.");
                 //------------------------------------------------------------------
                 // システムの構築とパラメータファイルの読込
@@ -128,6 +129,7 @@ namespace OhymosNet {
                 totalSystem.writeTerminalState(terminalFile);
                 var sendPortStockFile = parameterFileBase + ".tsd";
                 totalSystem.writeSendPortStock(sendPortStockFile);
+                Environment.ExitCode = 0;
             }
             catch (OhCannotGetDataError e) {
                 OhError.WriteStackTrace(e, Console.Error);

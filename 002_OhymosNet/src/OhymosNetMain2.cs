@@ -103,6 +103,15 @@ namespace OhymosNet
 				System.Environment.Exit(0);
 			}
 
+			// An option answer (-w) is no file name, so the structure definition file is asked for
+			// again.
+			if (numOpt > 0) {
+				Console.Write("構造定義ファイルの名前を入力してください" + NEWLINE);
+				Console.Write(">");
+				str = Console.ReadLine();
+				Console.Write(NEWLINE);
+			}
+
 			Console.Write("パラメタファイル、初期状態量ファイルのベース名を入力してください" + NEWLINE);
 			Console.Write(">");
 			String fileBasePart= Console.ReadLine();
@@ -113,14 +122,12 @@ namespace OhymosNet
 			try
 			{
 				Console.Out.WriteLine("いまから計算します。Return キーを押してください。");
-				StreamReader input = new StreamReader(System.Console.OpenStandardInput(), Encoding.Default);
-				StreamReader inReader = new StreamReader(input.BaseStream, input.CurrentEncoding);
-				String ret = inReader.ReadLine();
+				String ret = Console.ReadLine();
 				
 				Console.Out.WriteLine("Wait. Now, I am working.");
 
-				// The structure definition file name is the first answer read at startup, so any
-				// text typed there that is not an option is taken as the file path.
+				// The structure definition file name is the first answer read at startup that is not
+				// an option.
 				OhScfTotalSystem total = new OhScfTotalSystem(str);
 				total.setOhymosNetOption();
 				// Construction, switching and the readiness check must run before any data file is
