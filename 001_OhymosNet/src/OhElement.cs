@@ -1001,7 +1001,7 @@ namespace OhymosNet
         public virtual OperationFlag doShareInfo()
         {
             if (this._shareInfoDoneP) return OperationFlag.E_ALREADY;
-            else if (this.shareInfo()) return OperationFlag.E_UNDONE;
+            else if (!this.shareInfo()) return OperationFlag.E_UNDONE;
             else
             {
                 this._shareInfoDoneP = true;
@@ -1345,7 +1345,7 @@ namespace OhymosNet
                     break;
                 }
                 bool flag2 = this.calculate();
-                if (flag2)
+                if (!flag2)
                 {
                     if (!hadAtLeastOneCalculationP) return false;
                     break;
@@ -1390,7 +1390,7 @@ namespace OhymosNet
                     if (!hadAtLeastOneCalculationP) return false;
                     break;
                 }
-                if (this.calculate())
+                if (!this.calculate())
                 {
                     if (!hadAtLeastOneCalculationP) return false;
                     break;

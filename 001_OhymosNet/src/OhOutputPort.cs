@@ -29,8 +29,7 @@ namespace OhymosNet{
 
 	public OhOutputPort(string aPortName, int aPortNum)
 	{
-	    // Sets "OhInputPort" as the class name, unlike the default constructor.
-	    _className = "OhInputPort";
+	    _className = "OhOutputPort";
 	    init(aPortName, aPortNum);
 	}
     }

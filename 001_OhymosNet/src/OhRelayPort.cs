@@ -108,9 +108,8 @@ namespace OhymosNet
         /// </summary>
         public override bool areYouReady()
         {
-            // A relay counts as ready once a sender is attached. The receiver condition always
-            // holds unless the count is negative, so zero receivers still counts as ready.
-            return ( _sender != null && _numberOfReceivers >= 0 );
+            // A relay counts as ready once a sender and at least one receiver are attached.
+            return ( _sender != null && _numberOfReceivers > 0 );
         }
 
         /// <summary>

@@ -73,15 +73,17 @@ namespace OhymosNet{
 
 	    // the set of necessary numbers
 	    OhStreamReader scf = null;
-	    // If the file is missing this is only logged, and scf stays null, so the header read below
-	    // then fails and is logged too.
+	    // A missing file is logged and ends init with an OhError that names it.
 	    try {
 			scf = new OhStreamReader(_scfFile,true);
 		} 
 	    catch (FileNotFoundException fe) {
 			OhError.WriteStackTrace(fe, Console.Error);
+			throw new OhError(fe.Message);
 		}
 
+	    // The file is closed when init ends, however it ends.
+	    try{
 
 	    // The header holds five counts in a fixed order: receive ports, components, iterators,
 	    // iterator sets, send ports. A count of zero or less leaves its array null, and the loops
@@ -112,6 +114,7 @@ namespace OhymosNet{
 	    }
 	    catch(Exception e){
 		OhError.WriteStackTrace(e, Console.Error);
+		throw;
 	    }
 
 	    // [ReceivePorts]
@@ -151,8 +154,8 @@ namespace OhymosNet{
 		    else{
 			Assembly pAssem;
 			// Port types are looked up by their full name in the OhymosNet namespace. A type with
-			// no registered assembly raises TypeLoadException, which this section's catch only
-			// logs.
+			// no registered assembly raises TypeLoadException, which this section's catch logs
+			// and throws on.
 			if(asm.PortAssemblyDic.TryGetValue("OhymosNet."+str2,out pAssem)){
 			    _receivePorts[i] = OhPort.create(pAssem.GetType("OhymosNet."+str2, true));
 			    _receivePorts[i].init(str, ndigits);
@@ -169,6 +172,7 @@ namespace OhymosNet{
 	    }
 	    catch(Exception e){
 		OhError.WriteStackTrace(e, Console.Error);
+		throw;
 	    }
 	    
 	    // [Components]
@@ -222,6 +226,7 @@ namespace OhymosNet{
 	    }
 	    catch(Exception e){
 		OhError.WriteStackTrace(e, Console.Error);
+		throw;
 	    }
 
 	    // [Iterators]
@@ -269,6 +274,7 @@ namespace OhymosNet{
 	    }
 	    catch(Exception e){
 		OhError.WriteStackTrace(e, Console.Error);
+		throw;
 	    }
 
 	    // [SendPorts]
@@ -322,9 +328,13 @@ namespace OhymosNet{
 	    }
 	    catch(Exception e){
 		OhError.WriteStackTrace(e, Console.Error);
+		throw;
 	    }
 
-
+	    }
+	    finally{
+		scf.Close();
+	    }
 	}
 	
 	/// <summary>
@@ -369,8 +379,11 @@ namespace OhymosNet{
 		} 
 		catch (FileNotFoundException fe) {
 		    OhError.WriteStackTrace(fe, Console.Error);
+		    throw;
 		}
 		
+		// The file is closed when this method ends, however it ends.
+		try{
 		// reads the line the "[RegisterIterators]" section starts
 		string str = null;
 		// The file is scanned word by word from the start until the section marker; everything
@@ -438,6 +451,11 @@ namespace OhymosNet{
 		}
 		catch(IOException ie){
 		    OhError.WriteStackTrace(ie, Console.Error);
+		    throw;
+		}
+		}
+		finally{
+		    scf.Close();
 		}
 	    }
 	}
@@ -454,8 +472,11 @@ namespace OhymosNet{
 	    } 
 	    catch (FileNotFoundException fe) {
 		OhError.WriteStackTrace(fe, Console.Error);
+		throw;
 	    }
 	    
+	    // The file is closed when this method ends, however it ends.
+	    try{
 	    // reads the line the "[ConnectPorts]" section starts
 	    string str = null;
 	    bool existCP = false;
@@ -698,6 +719,11 @@ namespace OhymosNet{
 	    }
 	    catch(IOException ie){
 		OhError.WriteStackTrace(ie, Console.Error);
+		throw;
+	    }
+	    }
+	    finally{
+		scf.Close();
 	    }
 	}
 
@@ -713,8 +739,11 @@ namespace OhymosNet{
 	    } 
 	    catch (FileNotFoundException fe) {
 		OhError.WriteStackTrace(fe, Console.Error);
+		throw;
 	    }
 
+	    // The file is closed when this method ends, however it ends.
+	    try{
 	    // reads the line the "[ConnectComponents]" section starts
 	    string str = null;
 	    bool existCP = false;
@@ -763,6 +792,11 @@ namespace OhymosNet{
 	    }
 	    catch(IOException ie){
 		OhError.WriteStackTrace(ie, Console.Error);
+		throw;
+	    }
+	    }
+	    finally{
+		scf.Close();
 	    }
 	}
 

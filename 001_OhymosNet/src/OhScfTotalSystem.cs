@@ -441,11 +441,15 @@ namespace OhymosNet
 			catch (FileNotFoundException ex)
 			{
 				OhError.WriteStackTrace(ex, Console.Error);
+				throw;
 			}
 			
 			string word;
 			bool hasRegSec = false;
 			
+			// The file is closed when this method ends, however it ends.
+			try
+			{
 			try
 			{
 				_st.skipWhites();
@@ -522,6 +526,12 @@ namespace OhymosNet
 			catch (IOException ex)
 			{
 				OhError.WriteStackTrace(ex, Console.Error);
+				throw;
+			}
+			}
+			finally
+			{
+				_st.Close();
 			}
 		}
 		

@@ -293,6 +293,8 @@ namespace OhymosNet
 							break;
 						}
 						setNextLine();
+						if (_nextLine == null)
+							return null;
 					}
 				}
 				
@@ -380,6 +382,10 @@ namespace OhymosNet
 						else
 						{
 							setNextLine();
+							if (_nextLine == null)
+							{
+								return - 1;
+							}
 						}
 					}
 				}

@@ -198,6 +198,8 @@ namespace OhymosNet
 							break;
 						}
 						setNextLine();
+						if (_nextLine == null)
+							return null;
 					}
 				}
 				
@@ -282,10 +284,13 @@ namespace OhymosNet
 						else
 						{
 							setNextLine();
+							if (_nextLine == null)
+							{
+								return - 1;
+							}
 						}
 					}
 				}
-				_ipos++;
 				return ch;
 			}
 		}

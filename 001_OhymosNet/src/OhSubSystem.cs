@@ -201,7 +201,7 @@ namespace OhymosNet
 
         public virtual void register(object aP, int aObj)
         {
-            this.register(aP, aObj);
+            base.register((OhObject)aP, aObj);
         }
 
         /// <summary>
@@ -660,8 +660,8 @@ namespace OhymosNet
         {
             if (aPw != null)
             {
-                // Only year and seconds are written here, not the fraction.
-                aPw.Write(this._currentTime.Year + " " + this._currentTime.Tsec);
+                // Year, seconds and fraction, the three words setInitialState reads.
+                aPw.Write(this._currentTime.Year + " " + this._currentTime.Tsec + " " + this._currentTime.Frac);
             }
         }
 
@@ -715,6 +715,7 @@ namespace OhymosNet
                     this._shareInfoDoneP = true;
                     done = true;
                 }
+                else already = false;
             }
             for (int i = 0; i < this._numberOfComponents; i++)
             {

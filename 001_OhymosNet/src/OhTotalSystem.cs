@@ -199,6 +199,10 @@ namespace OhymosNet {
 								Environment.Exit(1);
 							}
 							destination = destinationParent;
+							// The parent goes back up a level too, so a header after a nested block
+							// is looked up beside the element whose block has ended.
+							if(((OhObject)destination).Owner != null)
+								destinationParent = ((OhObject)destination).Owner;
 							break;
 						case '(':
 							breader.Read();
@@ -260,13 +264,17 @@ namespace OhymosNet {
 					Console.Error.WriteLine("Trouble in data file.");
 					Environment.Exit(1);
 				}
-				breader.Close();
 			} catch(OhError) {
 				Console.Error.WriteLine("Trouble in data file.");
+				throw;
 			} catch(IOException e) {
 				OhError.WriteStackTrace(e, System.Console.Error);
+				throw;
 			} catch(FormatException e) {
 				OhError.WriteStackTrace(e, System.Console.Error);
+				throw;
+			} finally {
+				breader.Close();
 			}
 		}
 		// -- assembly process (empty) -----------------//
@@ -497,7 +505,7 @@ namespace OhymosNet {
 			// A year of 0 or less keeps the current time unchanged. Either way the time is passed
 			// on to initialTime.
 			if(tempYear > 0) {
-				_currentTime = new OhTimePoint(tempYear, tempTsec);
+				_currentTime = new OhTimePoint(tempYear, tempTsec, tempFrac);
 			}
 			base.initialTime(_currentTime);
 		}
@@ -587,15 +595,14 @@ namespace OhymosNet {
 				if(dataLength <= 0) return false;
 
 				pool = (OhDataPack)dataArray[0]; // first data
-				// The start bound moves to a port's first data time unless aInputFrom is later
-				// than that time. The end bound moves to a port's last data time unless aInputTo
-				// is later than that time.
+				// The start bound is the later of aInputFrom and a port's first data time. The end
+				// bound is the earlier of aInputTo and a port's last data time.
 				latestTidyStartTime = (aInputFrom.CompareTo(pool.DataTime) > 0)
-					? (latestTidyStartTime) : (pool.DataTime);
+					? (aInputFrom) : (pool.DataTime);
 
 				pool = (OhDataPack)dataArray[dataLength - 1];                // last data
 				latestTidyEndTime = (aInputTo.CompareTo(pool.DataTime) > 0)
-					? (latestTidyEndTime) : (pool.DataTime);
+					? (pool.DataTime) : (aInputTo);
 			}
 
 			// The results are written back into the caller's time points, not returned.
@@ -733,6 +740,7 @@ namespace OhymosNet {
 
 				// Five tokens are read as day hour min sec frac. For example, "0 1 30 0 0.0" gives
 				// 0 + 60 * (30 + 60 * (1 + 0)) = 5400 s.
+				try {
 				if(count == 5) {
 					int tempDay = Int32.Parse(tokenizer.NextToken());
 					int tempHour = Int32.Parse(tokenizer.NextToken());
@@ -786,6 +794,10 @@ namespace OhymosNet {
 					}
 					break;
 				} else {
+					OhInterface.pause("# Invalid input" + OhObject.NEWLINE);
+				}
+				} catch(FormatException) {
+					// A word that is not a number is invalid too, and the step is asked again.
 					OhInterface.pause("# Invalid input" + OhObject.NEWLINE);
 				}
 			}
@@ -849,6 +861,7 @@ namespace OhymosNet {
 
 						// Same layouts as the time step, down to two tokens: sec frac. For
 						// example, "2 30 0.0" gives 150 s.
+						try {
 						if(count == 5) {
 							int tempDay = Int32.Parse(tokenizer.NextToken());
 							int tempHour = Int32.Parse(tokenizer.NextToken());
@@ -877,6 +890,10 @@ namespace OhymosNet {
 							long tempSec = Int64.Parse(tokenizer.NextToken());
 							double tempFrac = Double.Parse(tokenizer.NextToken());
 							mediumTargetTimeIncrement = new OhTime(tempSec, tempFrac);
+						}
+						} catch(FormatException) {
+							// A word that is not a number leaves the increment at zero, so it is
+							// refused below and asked again.
 						}
 						if(mediumTargetTimeIncrement.toDouble() > 0)
 							break;
@@ -1079,9 +1096,10 @@ namespace OhymosNet {
 				oPw.Write("# terminal state of " + _objectName + " " + OhObject.NEWLINE);
 				oPw.Write("# _currentTime =    " + _currentTime + " " + OhObject.NEWLINE);
 				base.terminalState(oPw);
-				oPw.Close();
 			} catch(IOException e) {
 				throw new OhError(oPrintString("\t"));
+			} finally {
+				if(oPw != null) oPw.Close();
 			}
 		}
 		public virtual void writeSendPortStock(string aFileName) {
@@ -1111,9 +1129,10 @@ namespace OhymosNet {
 					}
 					oPw.Write("}" + OhObject.NEWLINE);
 				}
-				oPw.Close();
 			} catch(IOException e) {
 				throw new OhError(oPrintString("\t"));
+			} finally {
+				if(oPw != null) oPw.Close();
 			}
 		}
 		public virtual void printInputs(StreamWriter aPw, string aHead) {

@@ -290,6 +290,8 @@ namespace OhymosNet
                     }
                     q += this._cUpIn[j] * this._rpUpIn[j].getData(this._currentTime);
                 }
+                // Node 0 takes the upstream sum whichever form the initial state has.
+                this._qCrnt[0] = q;
                 if (this._isdt == InitialStateDataType.ONLY_DOWN_STREAM_END)
                 {
                     i = 0;

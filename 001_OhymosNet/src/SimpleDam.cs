@@ -210,6 +210,8 @@ namespace OhymosNet
 						_cRp[i] = Double.Parse(aSw.readWord());
 					} catch(IOException e) {
 						throw new OhError(oPrintString("\t"));
+					} catch(FormatException) {
+						throw new OhError(oPrintString("\t"));
 					}
 				}
 			}				

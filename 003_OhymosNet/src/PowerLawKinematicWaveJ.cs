@@ -224,6 +224,7 @@ namespace OhymosNet
 						return false;
 					q1new += _cUpIn[i] * _rpUpIn[i].getData(_currentTime);
 				}
+				_qCrnt[0] = q1new;
 				if (_isdt == InitialStateDataType.ONLY_DOWN_STREAM_END)
 				{
 					for (int i = 0; i < _numOfSepStream; ++i)
