@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using Npgsql;
 using Xunit;
@@ -100,6 +101,21 @@ namespace OhymosNet.Tests
 			var (code, output) = Driver.Run("OhymosNet", dir, "river.scf river", null, MainProgramTests.Join(new[] {
 				"Return", "", ">", "1", "y or n", "x", "文字が無効です", "n", "ユーザーIDを入力", "ohymos", "パスワードを入力", "wrong",
 				"dbファイルの内容を確認してください", "n", "ユーザーIDを入力", "ohymos", "パスワードを入力", "ohymos" }, Step));
+			Assert.Equal(0, code);
+			AssertRiverSeries(dir);
+		}
+
+		[Fact]
+		public void SqlServerPortRetryUsesTheDatabaseNameCorrectedInTheDbFile()
+		{
+			RainTable("rain_ms_fix");
+			string dir = RiverFromDatabase("rain_ms_fix OhInputDBSqlDouble", "localhost");
+			string db = Path.Combine(dir, "rain.db");
+			File.WriteAllText(db, "localhost\nnodb\nyr tsec\nval\n");
+			Func<string> correct = () => { File.WriteAllText(db, "localhost\nohdb\nyr tsec\nval\n"); return "n"; };
+			var (code, output) = Driver.Run("OhymosNet", dir, "river.scf river", null, MainProgramTests.Join(new object[] {
+				"Return", "", ">", "1", "y or n", "n", "ユーザーIDを入力", "ohymos", "パスワードを入力", "ohymos",
+				"dbファイルの内容を確認してください", correct, "ユーザーIDを入力", "ohymos", "パスワードを入力", "ohymos" }, Step));
 			Assert.Equal(0, code);
 			AssertRiverSeries(dir);
 		}

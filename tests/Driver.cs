@@ -7,8 +7,7 @@ using System.Threading;
 namespace OhymosNet.Tests
 {
 	/// <summary>
-	/// Runs a built console program as a child process and answers its prompts. The programs read
-	/// every answer through a fresh reader on standard input, so each answer is written only after
+	/// Runs a built console program as a child process and answers its prompts, each answer once
 	/// its prompt has appeared.
 	/// </summary>
 	public static class Driver
@@ -32,9 +31,10 @@ namespace OhymosNet.Tests
 
 		/// <summary>
 		/// Starts program (OhymosNet or OhymosNet2) in dir; dialog holds pairs of prompt text and the
-		/// answer to send once that text has appeared. Returns the exit code and all output.
+		/// answer to send once that text has appeared, a string or a Func&lt;string&gt; called then.
+		/// Returns the exit code and all output.
 		/// </summary>
-		public static (int Code, string Out) Run(string program, string dir, string args, string lib, params string[] dialog)
+		public static (int Code, string Out) Run(string program, string dir, string args, string lib, params object[] dialog)
 		{
 			var psi = new ProcessStartInfo(Path.Combine(Bin, program), args)
 			{
@@ -65,13 +65,13 @@ namespace OhymosNet.Tests
 				int at;
 				while (true)
 				{
-					lock (output) at = output.ToString().IndexOf(dialog[i], from, StringComparison.Ordinal);
+					lock (output) at = output.ToString().IndexOf((string)dialog[i], from, StringComparison.Ordinal);
 					if (at >= 0 || p.HasExited || DateTime.Now > limit) break;
 					Thread.Sleep(20);
 				}
 				if (at < 0) break;
-				from = at + dialog[i].Length;
-				p.StandardInput.WriteLine(dialog[i + 1]);
+				from = at + ((string)dialog[i]).Length;
+				p.StandardInput.WriteLine(dialog[i + 1] is Func<string> answer ? answer() : dialog[i + 1]);
 				p.StandardInput.Flush();
 			}
 			p.StandardInput.Close();

@@ -34,9 +34,12 @@ namespace OhymosNet.Tests
 		public void OptionLinesSetConnectionTypeAndFactorAndRejectUnknownNames()
 		{
 			string dir = Driver.NewFolder();
+			string rainl = Path.Combine(dir, "rainl.txt");
+			File.WriteAllText(rainl, "#& multiply 1.5\n" + File.ReadAllText(rainl));
 			RunWithOptionLines(dir, "#& dctvec 1 1\n#& multiply 10\n", MainProgramTests.OneHour());
 			Assert.Contains("#& dctVec 1  STEP", File.ReadAllText(Path.Combine(dir, "tf.txt")));
 			Assert.Equal("2000 600 0 110", Driver.Data(dir, "tf.txt")[1]);
+			Assert.Equal("2000 600 0 16", Driver.Data(dir, "tl.txt")[1]);
 
 			var (code, output) = RunWithOptionLines(Driver.NewFolder(), "#& colour red\n", "Return", "", ">", "1", "Hit return key", "");
 			Assert.Contains("Unrecognized option: colour", output);

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace OhymosNet.Tests
@@ -28,6 +29,19 @@ namespace OhymosNet.Tests
 			Assert.Equal("2000 600 0 15.294435310785742", q[1]);
 			Assert.Equal("2000 3600 0 31.047894979156144", q[6]);
 			Assert.Equal(Rivers("PowerLawKinematicWave"), q);
+		}
+
+		[Fact]
+		public void FoldersAndFilesThatCannotBeRegisteredAreSkipped()
+		{
+			string other = Driver.NewFolder();
+			File.WriteAllText(Path.Combine(other, "native.dll"), "not an assembly");
+			var (code, output) = Driver.Run("OhymosNet", Driver.Bin, "-e",
+				Path.Combine(other, "missing") + ";" + other + ";" + Driver.Bin + ";" + Driver.LibDir);
+			Assert.Equal(0, code);
+			Assert.Contains("native.dll", output);
+			Assert.Contains("PowerLawKinematicWaveJ        : PowerLawKinematicWaveJ.dll", output);
+			Assert.Matches(new Regex(@"^SimpleDam +: OhymosNet\.dll$", RegexOptions.Multiline), output);
 		}
 	}
 }

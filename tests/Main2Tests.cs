@@ -16,6 +16,15 @@ namespace OhymosNet.Tests
 		}
 
 		[Fact]
+		public void AfterTheWOptionTheStructureFileIsAskedFor()
+		{
+			// The model is built from example.scf; reading the missing parameter file then fails.
+			var (code, output) = Driver.Run("OhymosNet2", Driver.NewFolder(), "", null,
+				">", "-w", ">", "example.scf", ">", "missing", "Return", "");
+			Assert.Contains("readParameterFile", output);
+		}
+
+		[Fact]
 		public void ListingOptionListsClassesAndEndsAfterEnter()
 		{
 			var (code, output) = Driver.Run("OhymosNet2", Driver.NewFolder(), "", null, ">", "-e", "Enter", "");

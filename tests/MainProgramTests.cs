@@ -12,7 +12,7 @@ namespace OhymosNet.Tests
 			return Join(head, new[] { "Return", "", ">", "1", ">", "0 1 0 0 0.0", ">", "600 0.0", ">", "y" });
 		}
 
-		public static string[] Join(params string[][] parts)
+		public static T[] Join<T>(params T[][] parts)
 		{
 			return parts.SelectMany(p => p).ToArray();
 		}
@@ -34,6 +34,33 @@ namespace OhymosNet.Tests
 		}
 
 		[Fact]
+		public void AnswersPipedAllAtOnceAreEachRead()
+		{
+			string dir = Driver.NewFolder();
+			var (code, output) = Driver.Run("OhymosNet", dir, "example.scf example", null, "", "", "", "1", "", "0 1 0 0 0.0", "", "600 0.0", "", "y");
+			Assert.Equal(0, code);
+			Assert.Equal("2000 3600 0 9.246980798948869", Driver.Data(dir, "q.txt")[6]);
+		}
+
+		[Fact]
+		public void InputEndingBeforeTheLastAnswerQuitsWithCode1()
+		{
+			var (code, output) = Driver.Run("OhymosNet", Driver.NewFolder(), "example.scf example", null, "Return", "", ">", "1");
+			Assert.Equal(1, code);
+			Assert.Contains("Quit.", output);
+			Assert.DoesNotContain("NullReferenceException", output);
+		}
+
+		[Fact]
+		public void DoubleDashEndsTheOptions()
+		{
+			string dir = Driver.NewFolder();
+			var (code, output) = Driver.Run("OhymosNet", dir, "-- example.scf example", null, OneHour());
+			Assert.Equal(0, code);
+			Assert.Equal(7, Driver.Data(dir, "q.txt").Length);
+		}
+
+		[Fact]
 		public void NoAtQuitAsksForANewStepAndGoesOn()
 		{
 			string once = Driver.NewFolder();
@@ -48,21 +75,40 @@ namespace OhymosNet.Tests
 			Assert.Equal(Driver.Data(once, "q.txt"), Driver.Data(twice, "q.txt"));
 		}
 
+		/// <summary>
+		/// Runs model.scf for an hour from the files named b, then for another hour from its
+		/// .tst and .tsd, which end in a line of blanks as an editor may leave them; the second
+		/// run must write what a two-hour run writes for its second hour.
+		/// </summary>
+		static void AssertRestartContinuesTheRun(string model, string b)
+		{
+			string dir = Driver.NewFolder();
+			Driver.Run("OhymosNet", dir, model + ".scf " + b, null, OneHour());
+			File.Copy(Path.Combine(dir, b + ".tst"), Path.Combine(dir, "next.ist"));
+			File.Copy(Path.Combine(dir, b + ".tsd"), Path.Combine(dir, "next.isd"));
+			File.Copy(Path.Combine(dir, b + ".pmt"), Path.Combine(dir, "next.pmt"));
+			File.AppendAllText(Path.Combine(dir, "next.ist"), " \t");
+			File.AppendAllText(Path.Combine(dir, "next.isd"), " \t");
+			File.Delete(Path.Combine(dir, "q.txt"));
+			var (code, output) = Driver.Run("OhymosNet", dir, model + ".scf next", null, OneHour());
+			Assert.Equal(0, code);
+			string whole = Driver.NewFolder();
+			Driver.Run("OhymosNet", whole, model + ".scf " + b, null,
+				"Return", "", ">", "1", ">", "0 2 0 0 0.0", ">", "600 0.0", ">", "y");
+			Assert.Equal(Driver.Data(whole, "q.txt")[6..], Driver.Data(dir, "q.txt"));
+		}
+
 		[Fact]
 		public void RestartFromSavedStateContinuesTheRun()
 		{
-			string dir = Driver.NewFolder();
-			Driver.Run("OhymosNet", dir, "example.scf example", null, OneHour());
-			File.Copy(Path.Combine(dir, "example.tst"), Path.Combine(dir, "next.ist"));
-			File.Copy(Path.Combine(dir, "example.tsd"), Path.Combine(dir, "next.isd"));
-			File.Copy(Path.Combine(dir, "example.pmt"), Path.Combine(dir, "next.pmt"));
-			File.Delete(Path.Combine(dir, "q.txt"));
-			var (code, output) = Driver.Run("OhymosNet", dir, "example.scf next", null, OneHour());
-			Assert.Equal(0, code);
-			string whole = Driver.NewFolder();
-			Driver.Run("OhymosNet", whole, "example.scf example", null,
-				"Return", "", ">", "1", ">", "0 2 0 0 0.0", ">", "600 0.0", ">", "y");
-			Assert.Equal(Driver.Data(whole, "q.txt")[6..], Driver.Data(dir, "q.txt"));
+			AssertRestartContinuesTheRun("example", "example");
+		}
+
+		[Fact]
+		public void SubSystemAndUpstreamRiverRestartFromSavedState()
+		{
+			AssertRestartContinuesTheRun("subsys", "subsys");
+			AssertRestartContinuesTheRun("rivers", "rivers");
 		}
 
 		[Fact]
@@ -78,14 +124,17 @@ namespace OhymosNet.Tests
 		}
 
 		[Fact]
-		public void NonPositiveStepIsRefusedAndAskedAgain()
+		public void NonPositiveOrNonNumericStepIsRefusedAndAskedAgain()
 		{
 			string dir = Driver.NewFolder();
 			var (code, output) = Driver.Run("OhymosNet", dir, "example.scf example", null,
-				"Return", "", ">", "1", ">", "0 0 0 0 0.0", "Hit return key", "", ">", "0 1 0 0 0.0",
-				">", "600 0.0", ">", "y");
-			Assert.Contains("But this produces non-positive time step", output);
-			Assert.Equal(7, Driver.Data(dir, "q.txt").Length);
+				"Return", "", ">", "1", ">", "0 0 0 0 0.0", "Hit return key", "", ">", "0 one 0 0 0.0",
+				"Invalid input", "", ">", "1999 31535400 0.0", "Hit return key", "", ">", "0 1 0 0 0.0",
+				">", "ten 0.0", "Invalid input", "", ">", "600 0.0", "Quit?", "n",
+				">", "2000 0 0.0", "Hit return key", "", ">", "2000 7200 0.0", ">", "600 0.0", ">", "y");
+			Assert.Equal(0, code);
+			Assert.Equal(4, output.Split("But this produces non-positive time step").Length);
+			Assert.Equal(13, Driver.Data(dir, "q.txt").Length);
 		}
 
 		[Fact]
