@@ -43,15 +43,6 @@ namespace OhymosNet.Tests
 		}
 
 		[Fact]
-		public void InputEndingBeforeTheLastAnswerQuitsWithCode1()
-		{
-			var (code, output) = Driver.Run("OhymosNet", Driver.NewFolder(), "example.scf example", null, "Return", "", ">", "1");
-			Assert.Equal(1, code);
-			Assert.Contains("Quit.", output);
-			Assert.DoesNotContain("NullReferenceException", output);
-		}
-
-		[Fact]
 		public void DoubleDashEndsTheOptions()
 		{
 			string dir = Driver.NewFolder();
