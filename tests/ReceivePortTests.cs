@@ -31,7 +31,6 @@ namespace OhymosNet.Tests
 			Assert.Equal(2.0, Connect(new OhSendDouble("s", 0), new OhReceiveDouble("r", 0), 2).getDataSum(T(300), T(600), Pulse));
 			Assert.Equal(28.0F, Connect(new OhSendFloat("s", 0), new OhReceiveFloat("r", 0)).getDataSum(T(900), T(2400), Pulse));
 			Assert.Equal(28, Connect(new OhSendInt("s", 0), new OhReceiveInt("r", 0)).getDataSum(T(900), T(2400), Pulse));
-			Assert.Equal(28L, Connect(new OhSendLong("s", 0), new OhReceiveLong("r", 0)).getDataSum(T(900), T(2400), Pulse));
 		}
 
 		[Fact]

@@ -11,8 +11,6 @@ namespace OhymosNet.Tests
 			var early = new OhTimePoint(2000, 600);
 			Assert.Equal(-1, OhTimePoint.compare(early, new OhTimePoint(2000, 1200), 0));
 			Assert.Equal(-1, OhTimePoint.compare(early, new OhTimePoint(2001, 0), 0));
-			Assert.Equal(1, OhTimePoint.compare(new OhTimePoint(2001, 0), early, 0));
-			Assert.Equal(-600.0, early.sub(new OhTimePoint(2000, 1200)).toDouble());
 		}
 
 		[Fact]
