@@ -253,7 +253,7 @@ namespace OhymosNet
         public virtual bool canYouGetData(OhTimePoint aT)
         {
             // A single time is asked as a zero-length range [aT, aT].
-            return canYouGetData((IOhTimePointImmutable) aT, (IOhTimePointImmutable) aT);
+            return canYouGetData(aT, aT);
         }
 
 
@@ -282,10 +282,7 @@ namespace OhymosNet
         {
             // A one-slot dummy later array is passed in, since the four-argument form may write
             // into it. Mode 'f' asks for the former pack only.
-            System.Object[] dummy;
-            System.Object[] dummyTmp0 = new System.Object[1];
-            dummyTmp0[0] = null;
-            dummy = dummyTmp0;
+            System.Object[] dummy = new System.Object[1];
             return getDataPack(aFormer, aDataTime, dummy, 'f');
         }
 
@@ -315,10 +312,7 @@ namespace OhymosNet
         {
             // Mirror of the former-only form: a dummy former array and mode 'l' for the later
             // pack.
-            System.Object[] dummy;
-            System.Object[] dummyTmp1 = new System.Object[1];
-            dummyTmp1[0] = null;
-            dummy = dummyTmp1;
+            System.Object[] dummy = new System.Object[1];
             return getDataPack(dummy, aDataTime, aLater, 'l');
         }
 
@@ -359,11 +353,9 @@ namespace OhymosNet
         /// <returns>the port object</returns>
         public static OhPort create(System.Type aType)
         {
-            OhPort port = null;
             // aType needs a public parameterless constructor and must be an OhPort subclass;
             // otherwise Activator throws, or the cast fails with InvalidCastException.
-            port = (OhPort) System.Activator.CreateInstance(aType);
-            return port;
+            return (OhPort) System.Activator.CreateInstance(aType);
         }
 
         #endregion static method
@@ -581,9 +573,9 @@ namespace OhymosNet
         }
 
 
-        public override bool getDataPack(System.Object[] aFormer, OhTimePoint _dataTime, System.Object[] aLater, System.Char aMode)
+        public override bool getDataPack(System.Object[] aFormer, OhTimePoint aDataTime, System.Object[] aLater, System.Char aMode)
         {
-            return _sender.getDataPack(aFormer, _dataTime, aLater, aMode);
+            return _sender.getDataPack(aFormer, aDataTime, aLater, aMode);
         }
 
 
@@ -595,10 +587,10 @@ namespace OhymosNet
         /// @param[in,out] aLater later data of the pair. (I/O)
         /// @return a boolean value indicating if the element gets the data or not.
         /// </summary>
-        public virtual bool getDataPack(System.Object[] aFormer, OhTimePoint _dataTime, System.Object[] aLater)
+        public virtual bool getDataPack(System.Object[] aFormer, OhTimePoint aDataTime, System.Object[] aLater)
         {
             // Mode 'b' asks the sender for both the former and the later pack at once.
-            return _sender.getDataPack(aFormer, _dataTime, aLater, 'b');
+            return _sender.getDataPack(aFormer, aDataTime, aLater, 'b');
         }
 
 

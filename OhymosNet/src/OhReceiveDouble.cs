@@ -54,7 +54,7 @@ namespace OhymosNet
 			// are copied back into the locals just after the call.
 			OhArrayList[] DPa = new OhArrayList[]{dpArray};
 			int[] NOD = new int[]{numOfDp};
-			int dummy;
+			int index;
 			getDataPackArray(DPa, NOD);
 			dpArray = DPa[0]; numOfDp = NOD[0];
 
@@ -90,19 +90,19 @@ namespace OhymosNet
 					// returns early on an exact time match.
 					while (n2 - n1 > 1)
 					{
-						dummy = (n2 + n1) / 2;
-						OhTimePoint L = new OhTimePoint(); L.copy(((OhDataPackDouble) (dpArray[dummy])).DataTime);
+						index = (n2 + n1) / 2;
+						OhTimePoint L = new OhTimePoint(); L.copy(((OhDataPackDouble) (dpArray[index])).DataTime);
 						if (L.CompareTo(aT) < 0)
 						{
-							n1 = dummy; T2f.copy(L);
+							n1 = index; T2f.copy(L);
 						}
 						else if (L.CompareTo(aT) > 0)
 						{
-							n2 = dummy; T2b.copy(L);
+							n2 = index; T2b.copy(L);
 						}
 						else
 						{
-							return ((OhDataPackDouble) (dpArray[dummy])).DataValue;
+							return ((OhDataPackDouble) (dpArray[index])).DataValue;
 						}
 					}
 					double y1 = ((OhDataPackDouble) (dpArray[n1])).DataValue;
@@ -134,19 +134,19 @@ namespace OhymosNet
 						OhTimePoint T2b = new OhTimePoint(); T2b.copy(((OhDataPackDouble) (dpArray[n2])).DataTime);
 						while (n2 - n1 > 1)
 						{
-							dummy = (n2 + n1) / 2;
-							OhTimePoint L = new OhTimePoint(); L.copy(((OhDataPackDouble) (dpArray[dummy])).DataTime);
+							index = (n2 + n1) / 2;
+							OhTimePoint L = new OhTimePoint(); L.copy(((OhDataPackDouble) (dpArray[index])).DataTime);
 							if (L.CompareTo(aT) < 0)
 							{
-								n1 = dummy; T2f.copy(L);
+								n1 = index; T2f.copy(L);
 							}
 							else if (L.CompareTo(aT) > 0)
 							{
-								n2 = dummy; T2b.copy(L);
+								n2 = index; T2b.copy(L);
 							}
 							else
 							{
-								return ((OhDataPackDouble) (dpArray[dummy])).DataValue;
+								return ((OhDataPackDouble) (dpArray[index])).DataValue;
 							}
 						}
 						// In step mode, a time strictly between two samples takes the later
@@ -173,19 +173,19 @@ namespace OhymosNet
 					OhTimePoint T2b = new OhTimePoint(); T2b.copy(((OhDataPackDouble) (dpArray[n2])).DataTime);
 					while (n2 - n1 > 1)
 					{
-						dummy = (n2 + n1) / 2;
-						OhTimePoint L = new OhTimePoint(); L.copy(((OhDataPackDouble) (dpArray[dummy])).DataTime);
+						index = (n2 + n1) / 2;
+						OhTimePoint L = new OhTimePoint(); L.copy(((OhDataPackDouble) (dpArray[index])).DataTime);
 						if (L.CompareTo(aT) < 0)
 						{
-							n1 = dummy; T2f.copy(L);
+							n1 = index; T2f.copy(L);
 						}
 						else if (L.CompareTo(aT) > 0)
 						{
-							n2 = dummy; T2b.copy(L);
+							n2 = index; T2b.copy(L);
 						}
 						else
 						{
-							return ((OhDataPackDouble) (dpArray[dummy])).DataValue;
+							return ((OhDataPackDouble) (dpArray[index])).DataValue;
 						}
 					}
 					if (aT.CompareTo(T2f) == 0)
@@ -221,7 +221,7 @@ namespace OhymosNet
 
 			OhArrayList[] DPa = new OhArrayList[]{dpArray};
 			int[] NOD = new int[]{numOfDp};
-			int dummy;
+			int index;
 			getDataPackArray(DPa, NOD);
 			dpArray = DPa[0]; numOfDp = NOD[0];
 
@@ -248,19 +248,19 @@ namespace OhymosNet
 				OhTimePoint T2b = new OhTimePoint(); T2b.copy(((OhDataPackDouble) (dpArray[n2])).DataTime);
 				while (n2 - n1 > 1)
 				{
-					dummy = (n2 + n1) / 2;
-					OhTimePoint L = new OhTimePoint(); L.copy(((OhDataPackDouble) (dpArray[dummy])).DataTime);
+					index = (n2 + n1) / 2;
+					OhTimePoint L = new OhTimePoint(); L.copy(((OhDataPackDouble) (dpArray[index])).DataTime);
 					if (L.CompareTo(aT) < 0)
 					{
-						n1 = dummy; T2f.copy(L);
+						n1 = index; T2f.copy(L);
 					}
 					else if (L.CompareTo(aT) > 0)
 					{
-						n2 = dummy; T2b.copy(L);
+						n2 = index; T2b.copy(L);
 					}
 					else
 					{ // 該当する点がみつかった
-						return ((OhDataPackDouble) (dpArray[dummy])).DataValue;
+						return ((OhDataPackDouble) (dpArray[index])).DataValue;
 					}
 				}
 				double y1 = ((OhDataPackDouble) (dpArray[n1])).DataValue;
@@ -309,7 +309,7 @@ namespace OhymosNet
 
 			OhArrayList[] DPa = new OhArrayList[]{dpArray};
 			int[] NOD = new int[]{numOfDp};
-			int dummy = 0;
+			int index = 0;
 			getDataPackArray(DPa, NOD);
 			dpArray = DPa[0]; numOfDp = NOD[0];
 
@@ -332,22 +332,22 @@ namespace OhymosNet
 				int n1 = 0, n2 = numOfDp - 1;
 				while (n2 - n1 > 1)
 				{
-					dummy = (n2 + n1) / 2;
-					IOhTimePointImmutable L = ((OhDataPackDouble) (dpArray[dummy])).DataTime;
+					index = (n2 + n1) / 2;
+					IOhTimePointImmutable L = ((OhDataPackDouble) (dpArray[index])).DataTime;
 					if (L.CompareTo(aT1) < 0)
 					{
-						n1 = dummy; ST = L;
+						n1 = index; ST = L;
 					}
 					else if (L.CompareTo(aT1) > 0)
 					{
-						n2 = dummy; ET = L;
+						n2 = index; ET = L;
 					}
 					else
 					{
 						// On an exact hit the segment is taken as the one ending at aT1, so that
 						// the value at aT1 comes out of the interpolation. If the hit lands at
 						// index 0, n1 becomes -1.
-						n2 = dummy; n1 = dummy - 1;
+						n2 = index; n1 = index - 1;
 						ET = L; ST = ((OhDataPackDouble) (dpArray[n1])).DataTime;
 						break;
 					}
@@ -365,18 +365,18 @@ namespace OhymosNet
 					y = (((OhTimePoint.sub(aT1, ST)).toDouble()) * y2 + ((OhTimePoint.sub(ET, aT1)).toDouble()) * y1) / ((OhTimePoint.sub(ET, ST)).toDouble());
 				}
 
-				IOhTimePointImmutable T1 = aT1; dummy = n2; IOhTimePointImmutable T2 = ET; double y3 = y2;
+				IOhTimePointImmutable T1 = aT1; index = n2; IOhTimePointImmutable T2 = ET; double y3 = y2;
 
-				// Adds full trapezoids up to the last sample before aT2. dummy never passes the
+				// Adds full trapezoids up to the last sample before aT2. index never passes the
 				// end, because aT2 is at most ET.
 				while (T2.CompareTo(aT2) < 0)
 				{
 					dataSum += ((y + y3) * (OhTimePoint.sub(T2, T1)).toDouble() / 2);
 					T1 = T2;
 					y = y3;
-					dummy++;
-					T2 = ((OhDataPackDouble) (dpArray[dummy])).DataTime;
-					y3 = ((OhDataPackDouble) (dpArray[dummy])).DataValue;
+					index++;
+					T2 = ((OhDataPackDouble) (dpArray[index])).DataTime;
+					y3 = ((OhDataPackDouble) (dpArray[index])).DataValue;
 				}
 
 				// This interpolates the value at aT2 and adds the final partial trapezoid from T1
@@ -389,19 +389,19 @@ namespace OhymosNet
 				int n1 = 0, n2 = numOfDp - 1;
 				while (n2 - n1 > 1)
 				{
-					dummy = (n2 + n1) / 2;
-					IOhTimePointImmutable L = ((OhDataPackDouble) (dpArray[dummy])).DataTime;
+					index = (n2 + n1) / 2;
+					IOhTimePointImmutable L = ((OhDataPackDouble) (dpArray[index])).DataTime;
 					if (L.CompareTo(aT1) < 0)
 					{
-						n1 = dummy; ST = L;
+						n1 = index; ST = L;
 					}
 					else if (L.CompareTo(aT1) > 0)
 					{
-						n2 = dummy; ET = L;
+						n2 = index; ET = L;
 					}
 					else
 					{
-						n2 = dummy; n1 = dummy - 1;
+						n2 = index; n1 = index - 1;
 						ET = L;
 						break;
 					}
@@ -430,30 +430,30 @@ namespace OhymosNet
 				int n1 = 0, n2 = numOfDp - 1;
 				while (n2 - n1 > 1)
 				{
-					dummy = (n2 + n1) / 2;
-					IOhTimePointImmutable L = ((OhDataPackDouble) (dpArray[dummy])).DataTime;
+					index = (n2 + n1) / 2;
+					IOhTimePointImmutable L = ((OhDataPackDouble) (dpArray[index])).DataTime;
 					if (L.CompareTo(aT1) < 0)
 					{
-						n1 = dummy; ST = L;
+						n1 = index; ST = L;
 					}
 					else if (L.CompareTo(aT1) > 0)
 					{
-						n2 = dummy; ET = L;
+						n2 = index; ET = L;
 					}
 					else
 					{
 						// On an exact hit the pulse at aT1 is skipped: the sum starts after it.
-						n2 = dummy + 1;
+						n2 = index + 1;
 						break;
 					}
 				}
 
 				// Adds every pulse after aT1 up to and including aT2, from n2, the first sample
 				// after aT1.
-				for (dummy = n2; dummy < numOfDp; dummy++)
+				for (index = n2; index < numOfDp; index++)
 				{
-					IOhTimePointImmutable T2 = ((OhDataPackDouble) (dpArray[dummy])).DataTime;
-					double y3 = ((OhDataPackDouble) (dpArray[dummy])).DataValue;
+					IOhTimePointImmutable T2 = ((OhDataPackDouble) (dpArray[index])).DataTime;
+					double y3 = ((OhDataPackDouble) (dpArray[index])).DataValue;
 					if (T2.CompareTo(aT2) > 0)
 					{
 						break;
@@ -492,7 +492,7 @@ namespace OhymosNet
 
 			OhArrayList[] DPa = new OhArrayList[]{dpArray};
 			int[] NOD = new int[]{numOfDp};
-			int dummy = 0;
+			int index = 0;
 			getDataPackArray(DPa, NOD);
 			dpArray = DPa[0]; numOfDp = NOD[0];
 
@@ -511,19 +511,19 @@ namespace OhymosNet
 			int n1 = 0, n2 = numOfDp - 1;
 			while (n2 - n1 > 1)
 			{
-				dummy = (n2 + n1) / 2;
-				OhTimePoint L = new OhTimePoint(); L.copy(((OhDataPackDouble) (dpArray[dummy])).DataTime);
+				index = (n2 + n1) / 2;
+				OhTimePoint L = new OhTimePoint(); L.copy(((OhDataPackDouble) (dpArray[index])).DataTime);
 				if (L.CompareTo(aT1) < 0)
 				{
-					n1 = dummy; ST.copy(L);
+					n1 = index; ST.copy(L);
 				}
 				else if (L.CompareTo(aT1) > 0)
 				{
-					n2 = dummy; ET.copy(L);
+					n2 = index; ET.copy(L);
 				}
 				else
 				{
-					n2 = dummy; n1 = dummy - 1;
+					n2 = index; n1 = index - 1;
 					ET.copy(L); ST.copy(((OhDataPackDouble) (dpArray[n1])).DataTime);
 					break;
 				}
@@ -540,7 +540,7 @@ namespace OhymosNet
 			}
 
 			OhTimePoint T1 = new OhTimePoint(); T1.copy(aT1);
-			dummy = n2;
+			index = n2;
 			OhTimePoint T2 = new OhTimePoint(); T2.copy(ET);
 			double y3 = y2;
 			while (T2.CompareTo(aT2) < 0)
@@ -548,9 +548,9 @@ namespace OhymosNet
 				dataSum += ((y + y3) * (OhTimePoint.sub(T2, T1)).toDouble() / 2);
 				T1.copy(T2);
 				y = y3;
-				dummy++;
-				T2.copy(((OhDataPackDouble) (dpArray[dummy])).DataTime);
-				y3 = ((OhDataPackDouble) (dpArray[dummy])).DataValue;
+				index++;
+				T2.copy(((OhDataPackDouble) (dpArray[index])).DataTime);
+				y3 = ((OhDataPackDouble) (dpArray[index])).DataValue;
 			}
 			y3 = ((y * (OhTimePoint.sub(T2, aT2)).toDouble() + y3 * (OhTimePoint.sub(aT2, T1)).toDouble()) / ((OhTimePoint.sub(T2, T1)).toDouble()));
 			dataSum += (y + y3) * (OhTimePoint.sub(aT2, T1)).toDouble() / 2;
@@ -569,7 +569,7 @@ namespace OhymosNet
 
 			OhArrayList[] DPa = new OhArrayList[]{dpArray1};
 			int[] NOD = new int[]{numOfDp};
-			int dummy = 0;
+			int index = 0;
 			getDataPackArray(DPa, NOD);
 			dpArray1 = DPa[0]; numOfDp = NOD[0];
 	
@@ -596,11 +596,11 @@ namespace OhymosNet
 			}
 			bool codeOut = false;
 			// This is a linear scan that stops at the first sample later than aT.
-			for (dummy = 1; dummy < numOfDp; dummy++)
+			for (index = 1; index < numOfDp; index++)
 			{
 				T2.copy(T1); y2 = y1;
-				T1.copy(((OhDataPackDouble) (dpArray1[dummy])).DataTime);
-				y1 = ((OhDataPackDouble) (dpArray1[dummy])).DataValue;
+				T1.copy(((OhDataPackDouble) (dpArray1[index])).DataTime);
+				y1 = ((OhDataPackDouble) (dpArray1[index])).DataValue;
 				if (T1.CompareTo(aT) > 0)
 				{
 					codeOut = false;

@@ -1,5 +1,4 @@
 using System;
-using Npgsql;
 using System.Collections;
 
 
@@ -61,7 +60,7 @@ namespace OhymosNet
 	   // are only valid after they are copied back out below.
 	   OhArrayList[] ohdatapacks={datapacks};
 	   int[] numDatapacks={numDatapack};
-	   int fs=0;
+	   int index=0;
 	   getDataPackArray(ohdatapacks,numDatapacks);
 	   
 	   datapacks=ohdatapacks[0];
@@ -102,19 +101,19 @@ namespace OhymosNet
 	       // Invariant: time[start] < aT < time[end]. The loop narrows the bracket until the two
 	       // indices are adjacent, and an exact time match returns that pack's value at once.
 	       while(tmp_end_index-tmp_start_index>1){
-                 fs = (tmp_end_index+tmp_start_index)/2;
+                 index = (tmp_end_index+tmp_start_index)/2;
 		       OhTimePoint tmp_t=new OhTimePoint();
-		       tmp_t.copy(((OhDataPackInt)datapacks[fs]).DataTime);
+		       tmp_t.copy(((OhDataPackInt)datapacks[index]).DataTime);
 
 		       
 		       if(tmp_t.CompareTo(aT) < 0){
-		         tmp_start_index = fs;
+		         tmp_start_index = index;
 		         tmp_start_time.copy(tmp_t);
 		       } else if(tmp_t.CompareTo(aT) > 0){
-		         tmp_end_index = fs;
+		         tmp_end_index = index;
 		         tmp_end_time.copy(tmp_t);
 		       } else {
-                  return ((OhDataPackInt)datapacks[fs]).DataValue;
+                  return ((OhDataPackInt)datapacks[index]).DataValue;
 		       }
 	       }
 
@@ -148,19 +147,19 @@ namespace OhymosNet
 	       tmp_end_time.copy(((OhDataPackInt)datapacks[tmp_end_index]).DataTime);
                 
 	       while(tmp_end_index-tmp_start_index>1){
-                fs = (tmp_end_index+tmp_start_index)/2;
+                index = (tmp_end_index+tmp_start_index)/2;
 		       OhTimePoint tmp_t=new OhTimePoint();
-		       tmp_t.copy(((OhDataPackInt)datapacks[fs]).DataTime);
+		       tmp_t.copy(((OhDataPackInt)datapacks[index]).DataTime);
 
 		       
 		       if(tmp_t.CompareTo(aT) < 0){
-		         tmp_start_index = fs;
+		         tmp_start_index = index;
 		         tmp_start_time.copy(tmp_t);
 		       } else if(tmp_t.CompareTo(aT) > 0){
-		         tmp_end_index = fs;
+		         tmp_end_index = index;
 		         tmp_end_time.copy(tmp_t);
 		       } else {
-                  return ((OhDataPackInt)datapacks[fs]).DataValue;
+                  return ((OhDataPackInt)datapacks[index]).DataValue;
 		       }
 	       }
 
@@ -186,19 +185,19 @@ namespace OhymosNet
 	       tmp_end_time.copy(((OhDataPackInt)datapacks[tmp_end_index]).DataTime);
                 
 	       while(tmp_end_index-tmp_start_index>1){
-                 fs = (tmp_end_index+tmp_start_index)/2;
+                 index = (tmp_end_index+tmp_start_index)/2;
 		       OhTimePoint tmp_t=new OhTimePoint();
-		       tmp_t.copy(((OhDataPackInt)datapacks[fs]).DataTime);
+		       tmp_t.copy(((OhDataPackInt)datapacks[index]).DataTime);
 
 		       
 		       if(tmp_t.CompareTo(aT) < 0){
-		         tmp_start_index = fs;
+		         tmp_start_index = index;
 		         tmp_start_time.copy(tmp_t);
 		       } else if(tmp_t.CompareTo(aT) > 0){
-		         tmp_end_index = fs;
+		         tmp_end_index = index;
 		         tmp_end_time.copy(tmp_t);
 		       } else {
-                  return ((OhDataPackInt)datapacks[fs]).DataValue;
+                  return ((OhDataPackInt)datapacks[index]).DataValue;
 		        }
 	       }
 
@@ -229,7 +228,7 @@ namespace OhymosNet
 	   OhArrayList[] ohdatapacks={datapacks};
 	   int[] numDatapacks={numDatapack};
       
-	   int fs=0;
+	   int index=0;
       
 
 	   getDataPackArray(ohdatapacks,numDatapacks);
@@ -260,18 +259,18 @@ namespace OhymosNet
 	     tmp_end_time.copy(((OhDataPackInt)datapacks[tmp_end_index]).DataTime);
 
 	     while(tmp_end_index-tmp_start_index>1){
-             fs = (tmp_end_index+tmp_start_index)/2;
+             index = (tmp_end_index+tmp_start_index)/2;
 		   OhTimePoint tmp_t=new OhTimePoint();
-		   tmp_t.copy(((OhDataPackInt)datapacks[fs]).DataTime);
+		   tmp_t.copy(((OhDataPackInt)datapacks[index]).DataTime);
 		   
 		   if(tmp_t.CompareTo(aT) < 0){
-		     tmp_start_index = fs;
+		     tmp_start_index = index;
 		     tmp_start_time.copy(tmp_t);
 		   } else if(tmp_t.CompareTo(aT) > 0){
-		     tmp_end_index = fs;
+		     tmp_end_index = index;
 		     tmp_end_time.copy(tmp_t);
 		   } else {
-         return ((OhDataPackInt)datapacks[fs]).DataValue;
+         return ((OhDataPackInt)datapacks[index]).DataValue;
 		   }
 	     }
 
@@ -340,7 +339,7 @@ namespace OhymosNet
 
 	   OhArrayList[] ohdatapacks={datapacks};
 	   int[] numDatapacks={numDatapack};
-	   int fs=0; // floor
+	   int index=0;
       
 
 	   getDataPackArray(ohdatapacks,numDatapacks);
@@ -373,21 +372,21 @@ namespace OhymosNet
 	     int tmp_end_index = numDatapack-1;
         
 	     while(tmp_end_index-tmp_start_index>1){
-		   fs = (tmp_end_index+tmp_start_index)/2;
-               IOhTimePointImmutable tmp_t=((OhDataPackInt)datapacks[fs]).DataTime;
+		   index = (tmp_end_index+tmp_start_index)/2;
+               IOhTimePointImmutable tmp_t=((OhDataPackInt)datapacks[index]).DataTime;
 
 		   
-		   // The search brackets aT1. On an exact hit the bracket becomes (fs-1, fs), so the
+		   // The search brackets aT1. On an exact hit the bracket becomes (index-1, index), so the
 		   // interpolated start value equals the pack value at aT1.
 		   if(tmp_t.CompareTo(aT1) < 0){
-		     tmp_start_index = fs;
+		     tmp_start_index = index;
 		     tmp_start_time=tmp_t;
 		   } else if(tmp_t.CompareTo(aT1) > 0){
-		     tmp_end_index = fs;
+		     tmp_end_index = index;
 		     tmp_end_time=tmp_t;
 		   } else {
-		     tmp_end_index=fs;
-		     tmp_start_index=fs-1;
+		     tmp_end_index=index;
+		     tmp_start_index=index-1;
 		     tmp_end_time=tmp_t;
                tmp_start_time=((OhDataPackInt)datapacks[tmp_start_index]).DataTime;
 		     break;
@@ -404,7 +403,7 @@ namespace OhymosNet
 	     }
 
 	     IOhTimePointImmutable tmp_pre_time=aT1;
-	     fs=(int)tmp_end_index;
+	     index=tmp_end_index;
 	     IOhTimePointImmutable end_time_int=tmp_end_time;
 	     int end_value_int=end_value;
             
@@ -415,9 +414,9 @@ namespace OhymosNet
 		   tmp_pre_time=end_time_int;
 		   pre_value=end_value_int;
 
-		   fs++;
-               end_time_int=((OhDataPackInt)datapacks[fs]).DataTime;
-		   end_value_int=((OhDataPackInt)datapacks[fs]).DataValue;
+		   index++;
+               end_time_int=((OhDataPackInt)datapacks[index]).DataTime;
+		   end_value_int=((OhDataPackInt)datapacks[index]).DataValue;
 	     }
             
 	     // Interpolates the value at aT2 inside the last segment, then adds the final partial
@@ -434,29 +433,29 @@ namespace OhymosNet
 	     int tmp_end_index = numDatapack-1;
         
 	     while(tmp_end_index-tmp_start_index>1){
-		   fs = (tmp_end_index+tmp_start_index)/2;
-               IOhTimePointImmutable tmp_t=((OhDataPackInt)datapacks[fs]).DataTime;
+		   index = (tmp_end_index+tmp_start_index)/2;
+               IOhTimePointImmutable tmp_t=((OhDataPackInt)datapacks[index]).DataTime;
 
 		   
 		   if(tmp_t.CompareTo(aT1) < 0){
-		     tmp_start_index = fs;
+		     tmp_start_index = index;
 		     tmp_start_time=tmp_t;
 		   } else if(tmp_t.CompareTo(aT1) > 0){
-		     tmp_end_index = fs;
+		     tmp_end_index = index;
 		     tmp_end_time=tmp_t;
 		   } else {
-		     tmp_end_index=fs;
-		     tmp_start_index=fs-1;
+		     tmp_end_index=index;
+		     tmp_start_index=index-1;
 		     tmp_end_time=tmp_t;
 		     break;
 		   }
 	     }
 
 	     IOhTimePointImmutable end_time_int=tmp_end_time;
-	     fs = (int)tmp_end_index;
+	     index = tmp_end_index;
 	     // The step value for a segment comes from the pack that ends it, the same rule as the
 	     // point lookup.
-	     int start_value_int=((OhDataPackInt)datapacks[fs]).DataValue;
+	     int start_value_int=((OhDataPackInt)datapacks[index]).DataValue;
 
 	     IOhTimePointImmutable tmp_pre_time=aT1;
 
@@ -464,9 +463,9 @@ namespace OhymosNet
 		   result+=(int)(start_value_int*OhTimePoint.sub(end_time_int,tmp_pre_time).toDouble());
 		   tmp_pre_time=end_time_int;
 		   
-		   fs++;
-               end_time_int=((OhDataPackInt)datapacks[fs]).DataTime;
-		   start_value_int=((OhDataPackInt)datapacks[fs]).DataValue;
+		   index++;
+               end_time_int=((OhDataPackInt)datapacks[index]).DataTime;
+		   start_value_int=((OhDataPackInt)datapacks[index]).DataValue;
 
 	     }
 	     // Adds the last partial segment up to aT2 at the current step value.
@@ -481,19 +480,19 @@ namespace OhymosNet
 	     int tmp_end_index = numDatapack-1;
         
 	     while(tmp_end_index-tmp_start_index>1){
-		   fs = (tmp_end_index+tmp_start_index)/2;
-               IOhTimePointImmutable tmp_t=((OhDataPackInt)datapacks[fs]).DataTime;
+		   index = (tmp_end_index+tmp_start_index)/2;
+               IOhTimePointImmutable tmp_t=((OhDataPackInt)datapacks[index]).DataTime;
 
 		   
 		   if(tmp_t.CompareTo(aT1) < 0){
-		     tmp_start_index = fs;
+		     tmp_start_index = index;
 		     tmp_start_time=tmp_t;
 		   } else if(tmp_t.CompareTo(aT1) > 0){
-		     tmp_end_index = fs;
+		     tmp_end_index = index;
 		     tmp_end_time=tmp_t;
 		   } else {
 		     // On an exact hit at aT1, the pack at aT1 is skipped: the sum starts after it.
-		     tmp_end_index=fs+1;
+		     tmp_end_index=index+1;
 		     break;
 		   }
 	     }
@@ -501,9 +500,9 @@ namespace OhymosNet
 	     int tmp_value=0;
 	     // Adds the values of packs after aT1 up to and including aT2, from tmp_end_index, the
 	     // first pack after aT1.
-	     for(fs=tmp_end_index;fs<numDatapack;fs++){
-             IOhTimePointImmutable my_t=((OhDataPackInt)datapacks[fs]).DataTime;
-		   tmp_value=((OhDataPackInt)datapacks[fs]).DataValue;
+	     for(index=tmp_end_index;index<numDatapack;index++){
+             IOhTimePointImmutable my_t=((OhDataPackInt)datapacks[index]).DataTime;
+		   tmp_value=((OhDataPackInt)datapacks[index]).DataValue;
 		   if(my_t.CompareTo(aT2)>0) break;
 		   result+=tmp_value;
 	     }
@@ -534,7 +533,7 @@ namespace OhymosNet
 
 	   OhArrayList[] ohdatapacks={datapacks};
 	   int[] numDatapacks={numDatapack};
-	   int fs=0; // floor
+	   int index=0;
       
 
 	   getDataPackArray(ohdatapacks,numDatapacks);
@@ -567,19 +566,19 @@ namespace OhymosNet
 	   int tmp_end_index = numDatapack-1;
         
 	   while(tmp_end_index-tmp_start_index>1){
-		 fs = (tmp_end_index+tmp_start_index)/2;
+		 index = (tmp_end_index+tmp_start_index)/2;
              OhTimePoint tmp_t=new OhTimePoint();
-             tmp_t.copy(((OhDataPackInt)datapacks[fs]).DataTime);
+             tmp_t.copy(((OhDataPackInt)datapacks[index]).DataTime);
 		   
 		 if(tmp_t.CompareTo(aT1) < 0){
-		   tmp_start_index = fs;
+		   tmp_start_index = index;
 		   tmp_start_time.copy(tmp_t);
 		 } else if(tmp_t.CompareTo(aT1) > 0){
-		   tmp_end_index = fs;
+		   tmp_end_index = index;
 		   tmp_end_time.copy(tmp_t);
 		 } else {
-		   tmp_end_index=fs;
-		   tmp_start_index=fs-1;
+		   tmp_end_index=index;
+		   tmp_start_index=index-1;
 		   tmp_end_time.copy(tmp_t);
                tmp_start_time.copy(((OhDataPackInt)datapacks[tmp_start_index]).DataTime);
 		   break;
@@ -596,7 +595,7 @@ namespace OhymosNet
 
 	   OhTimePoint tmp_pre_time=new OhTimePoint();
 	   tmp_pre_time.copy(aT1);
-	   fs=(int)tmp_end_index;
+	   index=tmp_end_index;
 	   OhTimePoint end_time_int=new OhTimePoint();
 	   end_time_int.copy(tmp_end_time);
 	   int end_value_int=end_value;
@@ -606,9 +605,9 @@ namespace OhymosNet
 		 tmp_pre_time.copy(end_time_int);
 		   pre_value=end_value_int;
 
-		   fs++;
-               end_time_int.copy(((OhDataPackInt)datapacks[fs]).DataTime);
-		   end_value_int=((OhDataPackInt)datapacks[fs]).DataValue;
+		   index++;
+               end_time_int.copy(((OhDataPackInt)datapacks[index]).DataTime);
+		   end_value_int=((OhDataPackInt)datapacks[index]).DataValue;
 	   }
             
 	   end_value_int=(int)((pre_value*OhTimePoint.sub(end_time_int,aT2).toDouble()+end_value_int*OhTimePoint.sub(aT2,tmp_pre_time).toDouble())/OhTimePoint.sub(end_time_int,tmp_pre_time).toDouble());

@@ -43,12 +43,8 @@ namespace OhymosNet
 			int dpack_num = 0;
 			// One-element arrays act as out-parameters for getDataPackArray; the list and count
 			// are read back from slot 0 after the call.
-			OhArrayList[] temp_cast = new OhArrayList[1];
-			temp_cast[0] = dpack_array;
-			OhArrayList[] aDataPackArray = temp_cast;
-			int[] temp_cast2 = new int[1];
-			temp_cast2[0] = dpack_num;
-			int[] aDpackNum = temp_cast2;
+			OhArrayList[] aDataPackArray = { dpack_array };
+			int[] aDpackNum = { dpack_num };
 			int half;
 
 			getDataPackArray(aDataPackArray, aDpackNum);
@@ -241,12 +237,8 @@ namespace OhymosNet
 			long mData = 0;
 			OhArrayList dpack_array = null;
 			int dpack_num = 0;
-			OhArrayList[] temp_cast = new OhArrayList[1];
-			temp_cast[0] = dpack_array;
-			OhArrayList[] aDataPackArray = temp_cast;
-			int[] temp_cast2 = new int[1];
-			temp_cast2[0] = dpack_num;
-			int[] aDpackNum = temp_cast2;
+			OhArrayList[] aDataPackArray = { dpack_array };
+			int[] aDpackNum = { dpack_num };
 			int half;
 
 			getDataPackArray(aDataPackArray, aDpackNum);
@@ -343,12 +335,8 @@ namespace OhymosNet
 
 			OhArrayList dpack_array = null;
 			int dpack_num = 0;
-			OhArrayList[] temp_cast = new OhArrayList[1];
-			temp_cast[0] = dpack_array;
-			OhArrayList[] aDataPackArray = temp_cast;
-			int[] temp_cast2 = new int[1];
-			temp_cast2[0] = dpack_num;
-			int[] aDpackNum = temp_cast2;
+			OhArrayList[] aDataPackArray = { dpack_array };
+			int[] aDpackNum = { dpack_num };
 			int half;
 
 			getDataPackArray(aDataPackArray, aDpackNum);
@@ -569,12 +557,8 @@ namespace OhymosNet
 
 			OhArrayList dpack_array = null;
 			int dpack_num = 0;
-			OhArrayList[] temp_cast = new OhArrayList[1];
-			temp_cast[0] = dpack_array;
-			OhArrayList[] aDataPackArray = temp_cast;
-			int[] temp_cast2 = new int[1];
-			temp_cast2[0] = dpack_num;
-			int[] aDpackNum = temp_cast2;
+			OhArrayList[] aDataPackArray = { dpack_array };
+			int[] aDpackNum = { dpack_num };
 			int half;
 
 			getDataPackArray(aDataPackArray, aDpackNum);
@@ -679,12 +663,8 @@ namespace OhymosNet
 
 			OhArrayList dpack_array = null;
 			int dpack_num = 0;
-			OhArrayList[] temp_cast = new OhArrayList[1];
-			temp_cast[0] = dpack_array;
-			OhArrayList[] aDataPackArray = temp_cast;
-			int[] temp_cast2 = new int[1];
-			temp_cast2[0] = dpack_num;
-			int[] aDpackNum = temp_cast2;
+			OhArrayList[] aDataPackArray = { dpack_array };
+			int[] aDpackNum = { dpack_num };
 			int half;
 
 			getDataPackArray(aDataPackArray, aDpackNum);

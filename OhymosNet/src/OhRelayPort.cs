@@ -162,7 +162,7 @@ namespace OhymosNet
         /// <param name="aFormer">data with time of data next to aDataTime : '>=' case
         ///                        data with time of aDataTime             : '(' or ')' case
         ///                        data with time before aDataTime by 1 tick   : '<' case</param>
-        /// <param name="_dataTime">instance which specify the data time of requested DataPack.
+        /// <param name="aDataTime">instance which specify the data time of requested DataPack.
         /// @Remark@ can not be null, this can not be receiver's time indication VariableT.</param>
         /// <param name="aLater">data with time of aDataTime : '>=' case
         ///                       data with time before aDataTime by 1 tick : '( or '<' case
@@ -172,19 +172,19 @@ namespace OhymosNet
         /// the interpolation.</param>
         /// <returns>the result of relay is whether data in requested time exists or not.</returns>
         /// <exception cref="OhErrorP">When errors of types derived from OhError are occured.</exception>
-        public override bool getDataPack(Object[] aFormer, OhTimePoint _dataTime, Object[] aLater, char aMode)
+        public override bool getDataPack(Object[] aFormer, OhTimePoint aDataTime, Object[] aLater, char aMode)
         {
             // The mode character is passed on unchanged. Interpolation and extrapolation happen in
             // the sender, not here.
-            return( _sender.getDataPack(aFormer, _dataTime, aLater, aMode));
+            return( _sender.getDataPack(aFormer, aDataTime, aLater, aMode));
         }
         /// <summary><see cref="getDataPack(Object[], OhTimePoint, Object[], char)"/>
         /// in case of aMode == 'b'.</summary>
         /// <exception cref="OhErrorP">When errors of types derived from OhError are occured.</exception>
-        public virtual bool getDataPack(Object[] aFormer, OhTimePoint _dataTime, Object[] aLater)
+        public virtual bool getDataPack(Object[] aFormer, OhTimePoint aDataTime, Object[] aLater)
         {
             // This overload fixes the mode to 'b'.
-            return (_sender.getDataPack(aFormer, _dataTime, aLater, 'b'));
+            return (_sender.getDataPack(aFormer, aDataTime, aLater, 'b'));
         }
 
         /// <summary>

@@ -291,14 +291,14 @@ namespace OhymosNet
         }
 		
 		/// <summary>
-		///  Provides a _dataPack whose time is relevant to the effect of aMode on _dataTime from DataPackArray
+		///  Provides a _dataPack whose time is relevant to the effect of aMode on aDataTime from DataPackArray
 		/// </summary>
 		/// <param name="aFormer"></param>
-		/// <param name="_dataTime"></param>
+		/// <param name="aDataTime"></param>
 		/// <param name="aLater"></param>
 		/// <param name="aMode"></param>
 		/// <returns></returns>
-		public override bool getDataPack(Object[] aFormer, OhTimePoint _dataTime, Object[] aLater, char aMode)
+		public override bool getDataPack(Object[] aFormer, OhTimePoint aDataTime, Object[] aLater, char aMode)
 		{
 			if (_numberOfDataPacks <= 0)
 			{
@@ -309,7 +309,7 @@ namespace OhymosNet
 			
 			// The requested time is after the newest pack. Modes 'b' and 'l' need a later pack and
 			// fail. Any other mode returns the newest pack as the former pack and succeeds.
-			if (((OhDataPack) _dataPackArray[_numberOfDataPacks - 1]).DataTime.CompareTo(_dataTime) < 0)
+			if (((OhDataPack) _dataPackArray[_numberOfDataPacks - 1]).DataTime.CompareTo(aDataTime) < 0)
 			{
 				aLater[0] = null;
 				if (aMode == 'b' || aMode == 'l')
@@ -325,7 +325,7 @@ namespace OhymosNet
 			}
 			
 			// On an exact match, the former and later results are the same pack.
-			if (((OhDataPack) _dataPackArray[_numberOfDataPacks - 1]).DataTime.CompareTo(_dataTime) == 0)
+			if (((OhDataPack) _dataPackArray[_numberOfDataPacks - 1]).DataTime.CompareTo(aDataTime) == 0)
 			{
 				aFormer[0] = aLater[0] = _dataPackArray[_numberOfDataPacks - 1];
 				return true;
@@ -336,10 +336,10 @@ namespace OhymosNet
 			// later pack is 30. A request for 20 returns 20 for both.
 			for (int i = _numberOfDataPacks - 2; i >= 0; i--)
 			{
-				if (((OhDataPack) _dataPackArray[i]).DataTime.CompareTo(_dataTime) <= 0)
+				if (((OhDataPack) _dataPackArray[i]).DataTime.CompareTo(aDataTime) <= 0)
 				{
 					aFormer[0] = _dataPackArray[i];
-					aLater[0] = ((OhDataPack)aFormer[0]).DataTime.CompareTo(_dataTime) == 0 ? aFormer[0] : _dataPackArray[i + 1];
+					aLater[0] = ((OhDataPack)aFormer[0]).DataTime.CompareTo(aDataTime) == 0 ? aFormer[0] : _dataPackArray[i + 1];
 					return true;
 				}
 			}
@@ -357,13 +357,13 @@ namespace OhymosNet
 		}
 		
 		/// <summary>
-		///  Provides a _dataPack whose time is relevant to the effect of BEFORE_AFTER on _dataTime from DataPackArray
+		///  Provides a _dataPack whose time is relevant to the effect of BEFORE_AFTER on aDataTime from DataPackArray
 		/// </summary>
 		/// <param name="aFormer"></param>
-		/// <param name="_dataTime"></param>
+		/// <param name="aDataTime"></param>
 		/// <param name="aLater"></param>
 		/// <returns></returns>
-		public virtual bool getDataPack(Object[] aFormer, OhTimePoint _dataTime, Object[] aLater)
+		public virtual bool getDataPack(Object[] aFormer, OhTimePoint aDataTime, Object[] aLater)
 		{
 			if (_numberOfDataPacks <= 0)
 			{
@@ -374,14 +374,14 @@ namespace OhymosNet
 			
 			// This overload always behaves like mode 'b': it succeeds only when the time is
 			// bracketed by packs or matches one exactly.
-			if (((OhDataPack) _dataPackArray[_numberOfDataPacks - 1]).DataTime.CompareTo(_dataTime) < 0)
+			if (((OhDataPack) _dataPackArray[_numberOfDataPacks - 1]).DataTime.CompareTo(aDataTime) < 0)
 			{
 				aLater[0] = null;
 				aFormer[0] = null;
 				return false;
 			}
 			
-			if (((OhDataPack) _dataPackArray[_numberOfDataPacks - 1]).DataTime.CompareTo(_dataTime) == 0)
+			if (((OhDataPack) _dataPackArray[_numberOfDataPacks - 1]).DataTime.CompareTo(aDataTime) == 0)
 			{
 				aFormer[0] = aLater[0] = _dataPackArray[_numberOfDataPacks - 1];
 				return true;
@@ -389,10 +389,10 @@ namespace OhymosNet
 			
 			for (int i = _numberOfDataPacks - 2; i >= 0; i--)
 			{
-                if (((OhDataPack)_dataPackArray[i]).DataTime.CompareTo(_dataTime) <= 0)
+                if (((OhDataPack)_dataPackArray[i]).DataTime.CompareTo(aDataTime) <= 0)
                 {
                     aFormer[0] = _dataPackArray[i];
-                    aLater[0] = ((OhDataPack)aFormer[0]).DataTime.CompareTo(_dataTime) == 0 ? aFormer[0] : _dataPackArray[i + 1];
+                    aLater[0] = ((OhDataPack)aFormer[0]).DataTime.CompareTo(aDataTime) == 0 ? aFormer[0] : _dataPackArray[i + 1];
 					return true;
 				}
 			}
