@@ -154,8 +154,8 @@ namespace OhymosNet
                 }
                 // Slots start as null. areYouReady() later rejects any slot that register(aObj,
                 // aNum) never filled.
-                for (int _objectCount = 0; _objectCount < value; _objectCount++)
-                    this._objectArray[_objectCount] = null;
+                for (int i = 0; i < value; i++)
+                    this._objectArray[i] = null;
                 this._numberOfObjects = value;
             }
         }
@@ -474,21 +474,18 @@ namespace OhymosNet
             
             this._objectList = new OhLinkedList();
             this.registerReceivePorts();
-            int[] _ptrToNumOfReceivePorts, _ptrToNumOfSendPorts;
             // One-element arrays let makeObjectArray write the count back. The starting value must
             // still be -1 (unset).
-            int[] _nr = { this._numberOfReceivePorts };
-            _ptrToNumOfReceivePorts = _nr;
-            this._receivePortArray = this.makeObjectArray(_ptrToNumOfReceivePorts);
-            this._numberOfReceivePorts = _ptrToNumOfReceivePorts[0];
+            int[] numOfReceivePorts = { this._numberOfReceivePorts };
+            this._receivePortArray = this.makeObjectArray(numOfReceivePorts);
+            this._numberOfReceivePorts = numOfReceivePorts[0];
             // Clearing here keeps the receive ports out of the send-port table. Without it the
             // send table would hold both sets.
             this._objectList.Clear();
             this.registerSendPorts();
-            int[] _ns = { this._numberOfSendPorts };
-            _ptrToNumOfSendPorts = _ns;
-            this._sendPortArray = this.makeObjectArray(_ptrToNumOfSendPorts);
-            this._numberOfSendPorts = _ptrToNumOfSendPorts[0];
+            int[] numOfSendPorts = { this._numberOfSendPorts };
+            this._sendPortArray = this.makeObjectArray(numOfSendPorts);
+            this._numberOfSendPorts = numOfSendPorts[0];
             // Nulling the list ends registration. Ports can only be added during
             // registerReceivePorts and registerSendPorts.
             this._objectList = null;
@@ -907,12 +904,10 @@ namespace OhymosNet
         {
             try
             {
-                OhError oe;
                 string str;
                 if (aSr.skipWhites() == -1)
                 {
-                    oe = new OhError("Parameter file error.");
-                    throw oe;
+                    throw new OhError("Parameter file error.");
                 }
                 if ((char)aSr.Read() != '{')
                 {
@@ -928,8 +923,7 @@ namespace OhymosNet
                 
                 if (aSr.skipWhites() == -1)
                 {
-                    oe = new OhError("Parameter file error.");
-                    throw oe;
+                    throw new OhError("Parameter file error.");
                 }
                 if ((char)aSr.Read() != '}')
                 {
@@ -953,13 +947,11 @@ namespace OhymosNet
         {
             try
             {
-                OhError oe;
                 string str;
                 if (aSr.skipWhites() == -1)
                 {
-                    oe = new OhError
+                    throw new OhError
                         ("Initial state file error.");
-                    throw oe;
                 }
                 if ((char)aSr.Read() != '{')
                 {
@@ -974,9 +966,8 @@ namespace OhymosNet
                 
                 if (aSr.skipWhites() == -1)
                 {
-                    oe = new OhError
+                    throw new OhError
                         ("Initial state file error.");
-                    throw oe;
                 }
                 if ((char)aSr.Read() != '}')
                 {
@@ -1016,15 +1007,15 @@ namespace OhymosNet
         /// </summary>
         public virtual void saveSendPortStock(StreamWriter aSw)
         {
-            int _outPnbCnt;
+            int i;
             if (this._numberOfSendPorts <= 0) return;
             aSw.Write(this._className + " " + this._objectName + " " + this._objectNumber + " ("
                 + OhObject.NEWLINE);
-            for (_outPnbCnt = 0; _outPnbCnt < this._numberOfSendPorts; _outPnbCnt++)
+            for (i = 0; i < this._numberOfSendPorts; i++)
             {
-                aSw.Write("(" + _outPnbCnt + ") # sending ports number."
+                aSw.Write("(" + i + ") # sending ports number."
                     + OhObject.NEWLINE);
-                ((OhSendPort)this._sendPortArray[_outPnbCnt]).saveSendPortStock(aSw);
+                ((OhSendPort)this._sendPortArray[i]).saveSendPortStock(aSw);
             }
             aSw.Write(")" + OhObject.NEWLINE);
         }
@@ -1076,12 +1067,12 @@ namespace OhymosNet
         /// </summary>
         public virtual void setCur2Fix2Tar()
         {
-            OhTimePoint _bufT = new OhTimePoint();
-            _bufT.copy(this._currentTime);
-            this._targetTime = _bufT;
-            OhTimePoint _flxT = new OhTimePoint();
-            _flxT.copy(this._currentTime);
-            this._fixedTime = _flxT;
+            OhTimePoint targetTime = new OhTimePoint();
+            targetTime.copy(this._currentTime);
+            this._targetTime = targetTime;
+            OhTimePoint fixedTime = new OhTimePoint();
+            fixedTime.copy(this._currentTime);
+            this._fixedTime = fixedTime;
         }
         /// <summary>
         /// Changes _currentTime in place. Any holder of the CurrentTime reference sees the new
@@ -1220,7 +1211,7 @@ namespace OhymosNet
                 receivePortLoopCounter < this._numberOfReceivePorts;
                 receivePortLoopCounter++)
             {
-                IOhTimePointImmutable ot = new OhTimePoint();
+                IOhTimePointImmutable ot;
                 Object obj = this._receivePortArray[receivePortLoopCounter];
                 ot = this.NecessaryTimeFrom((OhReceivePort)obj);
                 if (!((OhPort)obj).canYouGetData(ot, ot))
@@ -1236,9 +1227,9 @@ namespace OhymosNet
         /// </summary>
         public virtual void setDataPackArray()
         {
-            for (int sPort0LoopCounter = 0; sPort0LoopCounter < this._numberOfSendPorts; sPort0LoopCounter++)
+            for (int i = 0; i < this._numberOfSendPorts; i++)
             {
-                ((OhPort)this._sendPortArray[sPort0LoopCounter]).setDataPackArray();
+                ((OhPort)this._sendPortArray[i]).setDataPackArray();
             }
         }
         public virtual void reduceDataPackStock()
@@ -1292,11 +1283,11 @@ namespace OhymosNet
                     throw new ArgumentException(str);
                 }
 
-                OhTimePoint _nextTime = OhTimePoint.add(this._currentTime, this._timeStep);
+                OhTimePoint nextTime = OhTimePoint.add(this._currentTime, this._timeStep);
                 // Example: with current 95, step 10 and terminal 100, the option cuts the step to
                 // 5, so the element lands exactly on the terminal time. Without the option the
                 // step runs past terminal, and the next call stops it there.
-                if (_nextTime.CompareTo(this.TerminalTime) > 0)    //  terminal control is executed in next step.
+                if (nextTime.CompareTo(this.TerminalTime) > 0)    //  terminal control is executed in next step.
                 {
                     if (OhOption.Default.TimeControlOption == TimeControl.DO_NOT_GO_BEYOND_TERMINAL_TIME)
                     {
@@ -1338,14 +1329,12 @@ namespace OhymosNet
             bool hadAtLeastOneCalculationP = false;
             while (true)
             {
-                bool flag = this.canYouCalculate();
-                if (!flag)
+                if (!this.canYouCalculate())
                 {
                     if (!hadAtLeastOneCalculationP) return false;
                     break;
                 }
-                bool flag2 = this.calculate();
-                if (!flag2)
+                if (!this.calculate())
                 {
                     if (!hadAtLeastOneCalculationP) return false;
                     break;
@@ -1475,8 +1464,7 @@ namespace OhymosNet
             StreamWriter sw = new StreamWriter(
                 Console.OpenStandardError(), System.Text.Encoding.Default);
             sw.AutoFlush = true;
-            StreamWriter logger = sw;
-            printObjects(logger, aHead, "receiving ports :",
+            printObjects(sw, aHead, "receiving ports :",
                 this._receivePortArray, this._numberOfReceivePorts);
         }
         public virtual void printReceivePorts()
@@ -1484,8 +1472,7 @@ namespace OhymosNet
             StreamWriter sw = new StreamWriter(
                 Console.OpenStandardError(), System.Text.Encoding.Default);
             sw.AutoFlush = true;
-            StreamWriter logger = sw;
-            printObjects(logger, "    ", "receiving ports :",
+            printObjects(sw, "    ", "receiving ports :",
                 this._receivePortArray, this._numberOfReceivePorts);
         }
         public virtual void printSendPorts(StreamWriter aSw, string aHead)
@@ -1503,8 +1490,7 @@ namespace OhymosNet
             StreamWriter sw = new StreamWriter(
                 Console.OpenStandardError(), System.Text.Encoding.Default);
             sw.AutoFlush = true;
-            StreamWriter logger = sw;
-            printObjects(logger, aHead, "sending ports :",
+            printObjects(sw, aHead, "sending ports :",
                 this._sendPortArray, this._numberOfSendPorts);
         }
         public virtual void printSendPorts()
@@ -1512,8 +1498,7 @@ namespace OhymosNet
             StreamWriter sw = new StreamWriter(
                 Console.OpenStandardError(), System.Text.Encoding.Default);
             sw.AutoFlush = true;
-            StreamWriter logger = sw;
-            printObjects(logger, "    ", "sending ports :",
+            printObjects(sw, "    ", "sending ports :",
                 this._sendPortArray, this._numberOfSendPorts);
         }
         /// <summary>
@@ -1522,30 +1507,30 @@ namespace OhymosNet
         /// </summary>
         public virtual void printConnection(StreamWriter aSw, string aHead)
         {
-            string str = aHead + "    "; int _pLoopCnt;
-            for (_pLoopCnt = 0; _pLoopCnt < this._numberOfReceivePorts; _pLoopCnt++)
+            string str = aHead + "    "; int i;
+            for (i = 0; i < this._numberOfReceivePorts; i++)
             {
-                ((OhSenderPort)this._receivePortArray[_pLoopCnt]).cPrint(aSw, aHead);
-                ((OhSenderPort)this._receivePortArray[_pLoopCnt]).printConnection(aSw, str);
+                ((OhSenderPort)this._receivePortArray[i]).cPrint(aSw, aHead);
+                ((OhSenderPort)this._receivePortArray[i]).printConnection(aSw, str);
             }
-            for (_pLoopCnt = 0; _pLoopCnt < this._numberOfSendPorts; _pLoopCnt++)
+            for (i = 0; i < this._numberOfSendPorts; i++)
             {
-                ((OhSenderPort)this._sendPortArray[_pLoopCnt]).cPrint(aSw, aHead);
-                ((OhSenderPort)this._sendPortArray[_pLoopCnt]).printConnection(aSw, str);
+                ((OhSenderPort)this._sendPortArray[i]).cPrint(aSw, aHead);
+                ((OhSenderPort)this._sendPortArray[i]).printConnection(aSw, str);
             }
         }
         public virtual void printConnection(StreamWriter aSw)
         {
-            string str0 = "    ", str1 = "        "; int _pLoopCnt;
-            for (_pLoopCnt = 0; _pLoopCnt < this._numberOfReceivePorts; _pLoopCnt++)
+            string str0 = "    ", str1 = "        "; int i;
+            for (i = 0; i < this._numberOfReceivePorts; i++)
             {
-                ((OhSenderPort)this._receivePortArray[_pLoopCnt]).cPrint(aSw, str0);
-                ((OhSenderPort)this._receivePortArray[_pLoopCnt]).printConnection(aSw, str1);
+                ((OhSenderPort)this._receivePortArray[i]).cPrint(aSw, str0);
+                ((OhSenderPort)this._receivePortArray[i]).printConnection(aSw, str1);
             }
-            for (_pLoopCnt = 0; _pLoopCnt < this._numberOfSendPorts; _pLoopCnt++)
+            for (i = 0; i < this._numberOfSendPorts; i++)
             {
-                ((OhSenderPort)this._sendPortArray[_pLoopCnt]).cPrint(aSw, str0);
-                ((OhSenderPort)this._sendPortArray[_pLoopCnt]).printConnection(aSw, str1);
+                ((OhSenderPort)this._sendPortArray[i]).cPrint(aSw, str0);
+                ((OhSenderPort)this._sendPortArray[i]).printConnection(aSw, str1);
             }
         }
         public virtual void printConnection(string aHead)
@@ -1553,17 +1538,16 @@ namespace OhymosNet
             StreamWriter sw = new StreamWriter(
                 Console.OpenStandardError(), System.Text.Encoding.Default);
             sw.AutoFlush = true;
-            StreamWriter log = sw;
-            string str = aHead + "    "; int _pLoopCnt;
-            for (_pLoopCnt = 0; _pLoopCnt < this._numberOfReceivePorts; _pLoopCnt++)
+            string str = aHead + "    "; int i;
+            for (i = 0; i < this._numberOfReceivePorts; i++)
             {
-                ((OhSenderPort)this._receivePortArray[_pLoopCnt]).cPrint(log, aHead);
-                ((OhSenderPort)this._receivePortArray[_pLoopCnt]).printConnection(log, str);
+                ((OhSenderPort)this._receivePortArray[i]).cPrint(sw, aHead);
+                ((OhSenderPort)this._receivePortArray[i]).printConnection(sw, str);
             }
-            for (_pLoopCnt = 0; _pLoopCnt < this._numberOfSendPorts; _pLoopCnt++)
+            for (i = 0; i < this._numberOfSendPorts; i++)
             {
-                ((OhSenderPort)this._sendPortArray[_pLoopCnt]).cPrint(log, aHead);
-                ((OhSenderPort)this._sendPortArray[_pLoopCnt]).printConnection(log, str);
+                ((OhSenderPort)this._sendPortArray[i]).cPrint(sw, aHead);
+                ((OhSenderPort)this._sendPortArray[i]).printConnection(sw, str);
             }
         }
         public virtual void printConnection()
@@ -1571,17 +1555,16 @@ namespace OhymosNet
             StreamWriter sw = new StreamWriter(
                 Console.OpenStandardError(), System.Text.Encoding.Default);
             sw.AutoFlush = true;
-            StreamWriter log = sw;
-            string str0 = "    ", str1 = "        "; int _pLoopCnt;
-            for (_pLoopCnt = 0; _pLoopCnt < this._numberOfReceivePorts; _pLoopCnt++)
+            string str0 = "    ", str1 = "        "; int i;
+            for (i = 0; i < this._numberOfReceivePorts; i++)
             {
-                ((OhSenderPort)this._receivePortArray[_pLoopCnt]).cPrint(log, str0);
-                ((OhSenderPort)this._receivePortArray[_pLoopCnt]).printConnection(log, str1);
+                ((OhSenderPort)this._receivePortArray[i]).cPrint(sw, str0);
+                ((OhSenderPort)this._receivePortArray[i]).printConnection(sw, str1);
             }
-            for (_pLoopCnt = 0; _pLoopCnt < this._numberOfSendPorts; _pLoopCnt++)
+            for (i = 0; i < this._numberOfSendPorts; i++)
             {
-                ((OhSenderPort)this._sendPortArray[_pLoopCnt]).cPrint(log, str0);
-                ((OhSenderPort)this._sendPortArray[_pLoopCnt]).printConnection(log, str1);
+                ((OhSenderPort)this._sendPortArray[i]).cPrint(sw, str0);
+                ((OhSenderPort)this._sendPortArray[i]).printConnection(sw, str1);
             }
         }
 
@@ -1606,8 +1589,7 @@ namespace OhymosNet
         /// </summary>
         public static OhElement create(Type aType)
         {
-            OhElement a = (OhElement)Activator.CreateInstance(aType);
-            return a;
+            return (OhElement)Activator.CreateInstance(aType);
         }
     }
 }
