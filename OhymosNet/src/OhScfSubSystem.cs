@@ -122,12 +122,12 @@ namespace OhymosNet{
 	    
 	    // Reused by every section for the id read at the start of each entry line.
 	    int portId;
-	    int ndigits;
+	    int objectNumber;
 
 	    string str2;
 	    string str3;
 
-	    // Each receive-port line is "id name ndigits type". The id must equal the line's position,
+	    // Each receive-port line is "id name number type". The id must equal the line's position,
 	    // so ids start at 0 with no gaps.
 	    try{
 	    scf.skipWhites();
@@ -139,7 +139,7 @@ namespace OhymosNet{
 		    scf.skipWhites();
 		    str = scf.readWord();
 		    scf.skipWhites();
-		    ndigits = int.Parse(scf.readWord());
+		    objectNumber = int.Parse(scf.readWord());
 		    scf.skipWhites();
 		    str2 = scf.readWord();
 		    if(portId != i){
@@ -158,7 +158,7 @@ namespace OhymosNet{
 			// and throws on.
 			if(asm.PortAssemblyDic.TryGetValue("OhymosNet."+str2,out pAssem)){
 			    _receivePorts[i] = OhPort.create(pAssem.GetType("OhymosNet."+str2, true));
-			    _receivePorts[i].init(str, ndigits);
+			    _receivePorts[i].init(str, objectNumber);
 			} else {
 			    throw new TypeLoadException("\"" + str2 + "\" does not exist in OHyMoS.NET.");
 			};
@@ -176,7 +176,6 @@ namespace OhymosNet{
 	    }
 	    
 	    // [Components]
-	    TypeLoadException typeLoadExcp;
 
 	    // The component sections are read straight after the port section from the same stream, so
 	    // the section order in the file is fixed.
@@ -190,7 +189,7 @@ namespace OhymosNet{
 		    scf.skipWhites();
 		    str = scf.readWord();
 		    scf.skipWhites();
-		    ndigits = int.Parse(scf.readWord());
+		    objectNumber = int.Parse(scf.readWord());
 		    scf.skipWhites();
 		    str2 = scf.readWord();
 		    if(portId != i){
@@ -208,7 +207,7 @@ namespace OhymosNet{
 			    _elements[portId] = OhElement.create(pAssem.GetType("OhymosNet."+str2, true));
 			    // The component's init is given the SCF stream and may read its own parameters
 			    // from it, so the next component line starts where it stopped.
-			    _elements[portId].init(str, ndigits, scf);
+			    _elements[portId].init(str, objectNumber, scf);
 			} else {
 			    throw new TypeLoadException("\"" + str2 + "\" does not exist in OHyMoS.NET.");
 			};
@@ -221,8 +220,7 @@ namespace OhymosNet{
 	    }
 	    }
 	    catch(TypeLoadException tl){
-		typeLoadExcp = tl;
-		throw typeLoadExcp;
+		throw tl;
 	    }
 	    catch(Exception e){
 		OhError.WriteStackTrace(e, Console.Error);
@@ -240,7 +238,7 @@ namespace OhymosNet{
 		    scf.skipWhites();
 		    str = scf.readWord();
 		    scf.skipWhites();
-		    ndigits = int.Parse(scf.readWord());
+		    objectNumber = int.Parse(scf.readWord());
 		    scf.skipWhites();
 		    str2 = scf.readWord();
 		    if(portId != i){
@@ -256,7 +254,7 @@ namespace OhymosNet{
 			Assembly pAssem;
 			if(asm.ElementAssemblyDic.TryGetValue("OhymosNet."+str2,out pAssem)){
 			    _iterators[portId] = OhElement.create(pAssem.GetType("OhymosNet."+str2, true));
-			    _iterators[portId].init(str, ndigits, scf);
+			    _iterators[portId].init(str, objectNumber, scf);
 			} else {
 			    throw new TypeLoadException("\"" + str2 + "\" does not exist in OHyMoS.NET.");
 			};
@@ -269,8 +267,7 @@ namespace OhymosNet{
 	    }
 	    }
 	    catch(TypeLoadException tl){
-		typeLoadExcp = tl;
-		throw typeLoadExcp;
+		throw tl;
 	    }
 	    catch(Exception e){
 		OhError.WriteStackTrace(e, Console.Error);
@@ -292,7 +289,7 @@ namespace OhymosNet{
 		    scf.skipWhites();
 		    str = scf.readWord();
 		    scf.skipWhites();
-		    ndigits = int.Parse(scf.readWord());
+		    objectNumber = int.Parse(scf.readWord());
 		    scf.skipWhites();
 		    str2 = scf.readWord();
 		    scf.skipWhites();
@@ -310,7 +307,7 @@ namespace OhymosNet{
 			Assembly pAssem;
 			if(asm.PortAssemblyDic.TryGetValue("OhymosNet."+str2,out pAssem)){
 			    _sendPorts[i] = OhPort.create(pAssem.GetType("OhymosNet."+str2, true));
-			    _sendPorts[i].init(str, ndigits);
+			    _sendPorts[i].init(str, objectNumber);
 			} else {
 			    throw new TypeLoadException("\"" + str2 + "\" does not exist in OHyMoS.NET.");
 			};
@@ -323,8 +320,7 @@ namespace OhymosNet{
 	    }
 	    }
 	    catch(TypeLoadException tl){
-		typeLoadExcp = tl;
-		throw typeLoadExcp;
+		throw tl;
 	    }
 	    catch(Exception e){
 		OhError.WriteStackTrace(e, Console.Error);
@@ -500,8 +496,8 @@ namespace OhymosNet{
 	    // reads the contents of the "[ConnectPorts]" section
 	    string conxCompo       = null;
 	    string conxCompoAnode  = null;
-	    int    conxCompoNDigits = 0;
-	    int    conxCompoAnodeNDigits = 0;
+	    int    conxCompoNumber = 0;
+	    int    conxCompoAnodeNumber = 0;
 	    try{
 		while(true){
 		    scf.skipWhites();
@@ -524,7 +520,7 @@ namespace OhymosNet{
 			scf.skipWhites();
 			str = scf.readWord();
 			
-			// A c or i target line also gives the name and ndigits of the target's own receiving
+			// A c or i target line also gives the name and number of the target's own receiving
 			// port.
 			if(str[0] == 'c'){		// element
 			    scf.skipWhites();
@@ -532,7 +528,7 @@ namespace OhymosNet{
 			    scf.skipWhites();
 			    conxCompo = scf.readWord();
 			    scf.skipWhites();
-			    conxCompoNDigits = int.Parse(scf.readWord());
+			    conxCompoNumber = int.Parse(scf.readWord());
 			    if(id >= _numOfElements){
 				StringWriter sw = new StringWriter();
 				sw.Write(_scfFile + ": Illegal element number: c " + id);
@@ -541,7 +537,7 @@ namespace OhymosNet{
 				throw new OhError(s);
 			    }
 			    connect(_receivePorts[rnum], 
-				    _elements[id], conxCompo, conxCompoNDigits
+				    _elements[id], conxCompo, conxCompoNumber
 				    );
 			}
 			else if(str[0] == 'i'){		// iterator
@@ -550,7 +546,7 @@ namespace OhymosNet{
 			    scf.skipWhites();
 			    conxCompo = scf.readWord();
 			    scf.skipWhites();
-			    conxCompoNDigits = int.Parse(scf.readWord());
+			    conxCompoNumber = int.Parse(scf.readWord());
 			    if(id >= _numOfIterators){
 				StringWriter sw = new StringWriter();
 				sw.Write(_scfFile + ": Illegal iterator element number: i " + id);
@@ -559,7 +555,7 @@ namespace OhymosNet{
 				throw new OhError(s);
 			    }
 			    connect(_receivePorts[rnum], 
-				    _iterators[id], conxCompo, conxCompoNDigits
+				    _iterators[id], conxCompo, conxCompoNumber
 				    );
 			}
 			else if(str[0] == 's'){		// port
@@ -587,7 +583,7 @@ namespace OhymosNet{
 			scf.skipWhites();
 			conxCompoAnode = scf.readWord();
 			scf.skipWhites();
-			conxCompoAnodeNDigits = int.Parse(scf.readWord());
+			conxCompoAnodeNumber = int.Parse(scf.readWord());
 			if(cnum >= _numOfElements){
 			    throw new OhError(_scfFile + ": Illegal element number: c " + cnum);
 			}
@@ -601,13 +597,13 @@ namespace OhymosNet{
 			    scf.skipWhites();
 			    conxCompo = scf.readWord();
 			    scf.skipWhites();
-			    conxCompoNDigits = int.Parse(scf.readWord());
+			    conxCompoNumber = int.Parse(scf.readWord());
 			    if(id >= _numOfElements){
 				throw new OhError(_scfFile + 
 						  ": Illegal element number: c " + id);
 			    }
-			    connect(_elements[cnum], conxCompoAnode, conxCompoAnodeNDigits, 
-				    _elements[id], conxCompo, conxCompoNDigits
+			    connect(_elements[cnum], conxCompoAnode, conxCompoAnodeNumber, 
+				    _elements[id], conxCompo, conxCompoNumber
 				    );
 			}
 			else if(str[0] == 'i'){		// iterator
@@ -616,7 +612,7 @@ namespace OhymosNet{
 			    scf.skipWhites();
 			    conxCompo = scf.readWord();
 			    scf.skipWhites();
-			    conxCompoNDigits = int.Parse(scf.readWord());
+			    conxCompoNumber = int.Parse(scf.readWord());
 			    if(id >= _numOfIterators){
 				StringWriter sw = new StringWriter();
 				sw.Write(_scfFile + ": Illegal iterator element number: i " + id);
@@ -624,8 +620,8 @@ namespace OhymosNet{
 				sw.Close();
 				throw new OhError(s);
 			    }
-			    connect(_elements[cnum], conxCompoAnode, conxCompoAnodeNDigits, 
-				    _iterators[id], conxCompo, conxCompoNDigits
+			    connect(_elements[cnum], conxCompoAnode, conxCompoAnodeNumber, 
+				    _iterators[id], conxCompo, conxCompoNumber
 				    );
 			}
 			else if(str[0] == 's'){		// port
@@ -638,7 +634,7 @@ namespace OhymosNet{
 				sw.Close();
 				throw new OhError(s); 
 			    }
-			    connect(_elements[cnum], conxCompoAnode, conxCompoAnodeNDigits, 
+			    connect(_elements[cnum], conxCompoAnode, conxCompoAnodeNumber, 
 				   _sendPorts[id]
 				    );
 			}
@@ -653,7 +649,7 @@ namespace OhymosNet{
 			scf.skipWhites();
 			conxCompoAnode = scf.readWord();
 			scf.skipWhites();
-			conxCompoAnodeNDigits = int.Parse(scf.readWord());
+			conxCompoAnodeNumber = int.Parse(scf.readWord());
 			if(inum >= _numOfIterators){
 			    throw new OhError(_scfFile + ": Illegal iterator element number: i " + inum);
 			}
@@ -667,13 +663,13 @@ namespace OhymosNet{
 			    scf.skipWhites();
 			    conxCompo = scf.readWord();
 			    scf.skipWhites();
-			    conxCompoNDigits = int.Parse(scf.readWord());
+			    conxCompoNumber = int.Parse(scf.readWord());
 			    if(id >= _numOfElements){
 				throw new OhError(_scfFile + 
 						  ": Illegal element number: c " + id);
 			    }
-			    connect(_iterators[inum], conxCompoAnode, conxCompoAnodeNDigits, 
-				    _elements[id], conxCompo, conxCompoNDigits
+			    connect(_iterators[inum], conxCompoAnode, conxCompoAnodeNumber, 
+				    _elements[id], conxCompo, conxCompoNumber
 				    );
 			}
 			else if(str[0] == 'i'){		// iterator
@@ -682,7 +678,7 @@ namespace OhymosNet{
 			    scf.skipWhites();
 			    conxCompo = scf.readWord();
 			    scf.skipWhites();
-			    conxCompoNDigits = int.Parse(scf.readWord());
+			    conxCompoNumber = int.Parse(scf.readWord());
 			    if(id >= _numOfIterators){
 				StringWriter sw = new StringWriter();
 				sw.Write(_scfFile + ": Illegal iterator element number: i " + id);
@@ -690,8 +686,8 @@ namespace OhymosNet{
 				sw.Close();
 				throw new OhError(s);
 			    }
-			    connect(_iterators[inum], conxCompoAnode, conxCompoAnodeNDigits, 
-				    _iterators[id], conxCompo, conxCompoNDigits
+			    connect(_iterators[inum], conxCompoAnode, conxCompoAnodeNumber, 
+				    _iterators[id], conxCompo, conxCompoNumber
 				    );
 			}
 			else if(str[0] == 's'){		// port
@@ -704,7 +700,7 @@ namespace OhymosNet{
 				sw.Close();
 				throw new OhError(s); 
 			    }
-			    connect(_iterators[inum], conxCompoAnode, conxCompoAnodeNDigits, 
+			    connect(_iterators[inum], conxCompoAnode, conxCompoAnodeNumber, 
 				   _sendPorts[id]
 				    );
 			}
@@ -728,7 +724,7 @@ namespace OhymosNet{
 	}
 
 	/// <summary>
-	/// [ConnectComponents] entries are "type1 id1 type2 id2 nDigits". Any tag other than 'c' is
+	/// [ConnectComponents] entries are "type1 id1 type2 id2 number". Any tag other than 'c' is
 	/// taken as an iterator, and ids are not range-checked.
 	/// </summary>
 	public override void connectComponents(){
@@ -779,15 +775,15 @@ namespace OhymosNet{
 		    scf.skipWhites();
 		    int id2 = int.Parse(scf.readWord());
 		    scf.skipWhites();
-		    int nDigits = int.Parse(scf.readWord());
+		    int number = int.Parse(scf.readWord());
 		    OhElement inst1 = ((str_1[0] == 'c')?
 				       _elements[id1] : _iterators[id1]
 				       );
 		    OhElement inst2 = ((str_2[0] == 'c')?
 				       _elements[id2] : _iterators[id2]
 				       );
-		    // inst2 is registered on inst1 with nDigits; the direction matters.
-		    inst1.register(inst2,nDigits);
+		    // inst2 is registered on inst1 with number; the direction matters.
+		    inst1.register(inst2,number);
 		}
 	    }
 	    catch(IOException ie){

@@ -126,8 +126,8 @@ namespace OhymosNet
 				        // OhymosNet.Foo only if it is in the port dictionary.
 				        if (variableAssembly.PortAssemblyDic.TryGetValue("OhymosNet." + className, out Asm))
 				        {
-				            Type tmpValue = Asm.GetType("OhymosNet." + className, true);
-                            _receivePorts[i] = OhPort.create(tmpValue);
+				            Type type = Asm.GetType("OhymosNet." + className, true);
+                            _receivePorts[i] = OhPort.create(type);
                             // init reads any further settings for this port from the stream, so
                             // each object's settings must follow its own header line before the
                             // next entry starts.
@@ -150,7 +150,7 @@ namespace OhymosNet
 				if (word.Equals("[Components]"))
 				{
 					string objectName;
-					int numberOfPorts;
+					int objectNumber;
                     System.Reflection.Assembly Asm;
 
                     for (i = 0; i < _numOfElements; i++)
@@ -162,7 +162,7 @@ namespace OhymosNet
 						_st.skipWhites();
 						// A component entry is "id name portCount class". The port count comes
 						// before the class name, unlike the input port layout.
-						numberOfPorts = int.Parse(_st.readWord());
+						objectNumber = int.Parse(_st.readWord());
 						_st.skipWhites();
 						string className = _st.readWord();
 						if (id != i)
@@ -177,11 +177,11 @@ namespace OhymosNet
 
                         if (variableAssembly.ElementAssemblyDic.TryGetValue("OhymosNet." + className, out Asm))
 				        {
-                            Type tmpValue = Asm.GetType("OhymosNet." + className, true);
+                            Type type = Asm.GetType("OhymosNet." + className, true);
 							// Storing by id matches storing by i, because the check above
 							// guarantees id == i.
-							_elements[id] = OhElement.create(tmpValue);
-							_elements[id].init(objectName, numberOfPorts, _st);
+							_elements[id] = OhElement.create(type);
+							_elements[id].init(objectName, objectNumber, _st);
 						}
 						else
 							throw new TypeLoadException("\"" + className + "\" does not exist in OHyMoS.NET.");
@@ -198,8 +198,8 @@ namespace OhymosNet
 				word = _st.readWord();
 				if (word.Equals("[Iterators]"))
 				{
-					string _objectName;
-					int _numberOfPorts;
+					string objectName;
+					int objectNumber;
                     System.Reflection.Assembly Asm;
 
                     for (i = 0; i < _numOfIterators; i++)
@@ -207,11 +207,11 @@ namespace OhymosNet
 						_st.skipWhites();
 						id = int.Parse(_st.readWord());
 						_st.skipWhites();
-						_objectName = _st.readWord();
+						objectName = _st.readWord();
 						_st.skipWhites();
-						_numberOfPorts = int.Parse(_st.readWord());
+						objectNumber = int.Parse(_st.readWord());
 						_st.skipWhites();
-					    string _className = _st.readWord();
+					    string className = _st.readWord();
 						if (id != i)
 						{
 							StringWriter _sw = new StringWriter();
@@ -224,14 +224,14 @@ namespace OhymosNet
 
                         // Iterators are looked up in the same element dictionary as components, so
                         // an iterator class must be registered there as an element.
-                        if (variableAssembly.ElementAssemblyDic.TryGetValue("OhymosNet." + _className, out Asm))
+                        if (variableAssembly.ElementAssemblyDic.TryGetValue("OhymosNet." + className, out Asm))
                         {
-							Type tmpValue = Asm.GetType("OhymosNet." + _className, true);
-							_iterators[id] = OhElement.create(tmpValue);
-							_iterators[id].init(_objectName, _numberOfPorts, _st);
+							Type type = Asm.GetType("OhymosNet." + className, true);
+							_iterators[id] = OhElement.create(type);
+							_iterators[id].init(objectName, objectNumber, _st);
 						}
 						else
-							throw new TypeLoadException("\"" + _className + "\" does not exist in OHyMoS.NET.");
+							throw new TypeLoadException("\"" + className + "\" does not exist in OHyMoS.NET.");
 					}
 				}
 				else
@@ -246,7 +246,7 @@ namespace OhymosNet
 				if (word.Equals("[OutputPorts]"))
 				{
 					string objectName;
-					int numberOfPorts;
+					int objectNumber;
                     System.Reflection.Assembly Asm;
 
                     for (i = 0; i < _numOfSendPorts; i++)
@@ -256,7 +256,7 @@ namespace OhymosNet
 						_st.skipWhites();
 						objectName = _st.readWord();
 						_st.skipWhites();
-						numberOfPorts = int.Parse(_st.readWord());
+						objectNumber = int.Parse(_st.readWord());
 						_st.skipWhites();
                         string className = _st.readWord();
 
@@ -272,11 +272,11 @@ namespace OhymosNet
 
                         if (variableAssembly.PortAssemblyDic.TryGetValue("OhymosNet." + className, out Asm))
                         {
-							Type tmpValue = Asm.GetType("OhymosNet." + className, true);
-							_sendPorts[id] = OhPort.create(tmpValue);
+							Type type = Asm.GetType("OhymosNet." + className, true);
+							_sendPorts[id] = OhPort.create(type);
 							// Output ports get a port count but no stream. Unlike the other
 							// objects, they read no settings of their own from the file.
-							_sendPorts[id].init(objectName, numberOfPorts);
+							_sendPorts[id].init(objectName, objectNumber);
 						}
 						else
 							throw new TypeLoadException("\"" + className + "\" does not exist in OHyMoS.NET.");

@@ -75,7 +75,7 @@ namespace OhymosNet
 
         public virtual void init(string aObjName, int aObjNum, int aNumOfObjs, int aNumOfItr)
         {
-            this.init(aObjName, aObjNum, aNumOfObjs, aNumOfItr, (string)null);
+            this.init(aObjName, aObjNum, aNumOfObjs, aNumOfItr, null);
         }
 
         public override void init(string aObjName, int aObjNum, int aNumOfObjs, string aLine)
@@ -85,7 +85,7 @@ namespace OhymosNet
 
         public override void init(string aObjName, int aObjNum, int aNumOfObjs)
         {
-            this.init(aObjName, aObjNum, aNumOfObjs, 0, (string)null);
+            this.init(aObjName, aObjNum, aNumOfObjs, 0, null);
         }
 
         public override void init(string aObjName, int aObjNum, string aLine)
@@ -95,7 +95,7 @@ namespace OhymosNet
 
         public override void init(string aObjName, int aObjNum)
         {
-            this.init(aObjName, aObjNum, 0, 0, (string)null);
+            this.init(aObjName, aObjNum, 0, 0, null);
         }
 
         /// <summary>
@@ -125,15 +125,15 @@ namespace OhymosNet
         public virtual IOhTimePointImmutable getNecessaryTimeFrom(object aRp)
         {
             int index = 0;
-            int num2 = -1;
+            int portIndex = -1;
             for (index = 0; index < this._numberOfReceivePorts; index++)
             {
                 if (aRp == this._receivePortArray[index])
                 {
-                    num2 = index;
+                    portIndex = index;
                 }
             }
-            if (num2 == -1)
+            if (portIndex == -1)
             {
                 return this._currentTime;
             }
@@ -143,15 +143,15 @@ namespace OhymosNet
         public virtual IOhTimePointImmutable getNecessaryTimeTo(object aRp)
         {
             int index = 0;
-            int num2 = -1;
+            int portIndex = -1;
             for (index = 0; index < this._numberOfReceivePorts; index++)
             {
                 if (aRp == this._receivePortArray[index])
                 {
-                    num2 = index;
+                    portIndex = index;
                 }
             }
-            if (num2 == -1)
+            if (portIndex == -1)
             {
                 return this._currentTime;
             }
@@ -166,7 +166,6 @@ namespace OhymosNet
         {
             bool flag = false;
             int index = 0;
-            index = 0;
             while (index < this._numberOfIteratorSets)
             {
                 if (this._iteratorArray[index] == null)
@@ -186,10 +185,9 @@ namespace OhymosNet
             {
                 this.register((OhObject)aP[i]);
             }
-            int[] aMax = new int[1];
-            aMax[0] = this._numberOfIterators[index];
-            this._iteratorArray[index] = this.makeObjectArray(aMax);
-            this._numberOfIterators[index] = aMax[0];
+            int[] numOfIterators = { this._numberOfIterators[index] };
+            this._iteratorArray[index] = this.makeObjectArray(numOfIterators);
+            this._numberOfIterators[index] = numOfIterators[0];
             // The list is cleared so that the next set starts empty.
             this._objectList.Clear();
         }
@@ -892,7 +890,7 @@ namespace OhymosNet
             for (int i = 0; i < this._numberOfComponents; i++)
             {
                 time = ((OhElement)this._componentArray[i]).CurrentTime;
-                if (time.CompareTo((IOhTimePointImmutable)earliest) < 0)
+                if (time.CompareTo(earliest) < 0)
                 {
                     // Keeps a copy, so that later changes to a child's time do not move this
                     // element's clock.
@@ -906,7 +904,7 @@ namespace OhymosNet
                 // Reads only member 0, so each set must hold at least one iterator. After a
                 // converged step all members share the same fixed time.
                 time = ((OhElement)this._iteratorArray[set][0]).FixedTime;
-                if (time.CompareTo((IOhTimePointImmutable)earliest) < 0)
+                if (time.CompareTo(earliest) < 0)
                 {
                     OhTimePoint copy = new OhTimePoint();
                     copy.copy(time);
@@ -915,7 +913,7 @@ namespace OhymosNet
             }
             // The clock must never move backward. An earliest child time before the current time
             // means a child fell behind, which is treated as an error.
-            if (earliest.CompareTo((IOhTimePointImmutable)this._currentTime) < 0)
+            if (earliest.CompareTo(this._currentTime) < 0)
             {
                 throw new OhError("error" + OhObject.NEWLINE + "\tPut back _currentTime from " + this._currentTime + " to " + earliest + OhObject.NEWLINE + this.oPrintString(" > "));
             }

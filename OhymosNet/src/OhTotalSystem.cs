@@ -141,7 +141,7 @@ namespace OhymosNet {
 					ret2.Append(data[i]);
 					ret2.Append(" ");
 				}
-				ret = (string)ret2.ToString();
+				ret = ret2.ToString();
 			} catch(IOException e) {
 				OhError.WriteStackTrace(e, System.Console.Error);
 			}
@@ -168,7 +168,6 @@ namespace OhymosNet {
 				}
 			}
 			int b = 0;
-			char ch;
 			int destinationLevel = 0;
 			object destination = null;
 			object destinationParent = null;
@@ -178,7 +177,6 @@ namespace OhymosNet {
 				while(true) {
 					b = breader.skipWhites(); // parameter (skip white)
 					if(b == -1) break;
-					ch = (char)b;
 					switch(b) {
 						// "{" is accepted only after a header has chosen a destination. Otherwise
 						// there is no parent to return to on "}".
@@ -295,16 +293,14 @@ namespace OhymosNet {
 				Tokenizer tokenizer = null;
 				string objName = "", eleName = "";
 				int eleNo = 0;
-				object destination = null;
 
 				if(breader.skipWhites() == -1) {
 					throw new OhError("Parameter file error.");
 				}
 				lineStr = breader.ReadLine();
-				string check = lineStr;
 				// Tokens are counted on a separate tokenizer because counting consumes them. The
 				// real tokenizer then starts again from the first token.
-				Tokenizer checktoken = new Tokenizer(check);
+				Tokenizer checktoken = new Tokenizer(lineStr);
 				int count = 0;
 				while(checktoken.HasMoreTokens()) {
 					checktoken.NextToken();
@@ -400,17 +396,14 @@ namespace OhymosNet {
 				Tokenizer tokenizer = null;
 				string objName = "", eleName = "";
 				int eleNo = 0;
-				object destination = null;
 
 				if(breader.skipWhites() == -1) {
-					OhError e = new OhError("Initial State file error.");
-					throw e;
+					throw new OhError("Initial State file error.");
 				}
 				// Same header rules as the parameter file: 1, 2 or 3 tokens must match this
 				// object.
 				lineStr = breader.ReadLine();
-				string check = lineStr;
-				Tokenizer checktoken = new Tokenizer(check);
+				Tokenizer checktoken = new Tokenizer(lineStr);
 				int count = 0;
 				while(checktoken.HasMoreTokens()) {
 					checktoken.NextToken();
@@ -578,12 +571,8 @@ namespace OhymosNet {
 			int dataLength = 0;
 			OhDataPack pool;
 			// One-element arrays stand in for out parameters of getDataPackArray.
-			OhArrayList[] d = new OhArrayList[1];
-			d[0] = dataArray;
-			OhArrayList[] dataArrayPointer = d;
-			int[] i = new int[1];
-			i[0] = dataLength;
-			int[] dataLengthPointer = i;
+			OhArrayList[] dataArrayPointer = { dataArray };
+			int[] dataLengthPointer = { dataLength };
 
 			for(int sdpId = 0; sdpId < _numberOfSendPorts; sdpId++) {
 				// input data (all send ports shall have same data).
@@ -707,7 +696,7 @@ namespace OhymosNet {
 		}
 		public override OhTime calculateTimeStep() { // for users 
 			long sec;
-			OhTime _timeStep;
+			OhTime timeStep;
 			while(true) {
 				StringWriter sw1 = new StringWriter();
 				sw1.Write(_newestDataTimeCol + "# Key in time step or terminal time for 'total system'.");
@@ -748,9 +737,9 @@ namespace OhymosNet {
 					long tempSec = Int64.Parse(tokenizer.NextToken());
 					double tempFrac = Double.Parse(tokenizer.NextToken());
 					sec = tempSec + 60L * (tempMin + 60 * (tempHour + 24 * tempDay));
-					_timeStep = new OhTime(sec, tempFrac);
+					timeStep = new OhTime(sec, tempFrac);
 					// A step that is not positive pauses and asks again instead of failing.
-					if(_timeStep.toDouble() <= 0) {
+					if(timeStep.toDouble() <= 0) {
 						StringWriter errSw = new StringWriter();
 						errSw.Write("OHyMoSj pause:" + OhObject.NEWLINE);
 						errSw.Write("You inputed:   " + replyStr + OhObject.NEWLINE);
@@ -767,8 +756,8 @@ namespace OhymosNet {
 					long tempSec = Int64.Parse(tokenizer.NextToken());
 					double tempFrac = Double.Parse(tokenizer.NextToken());
 					sec = tempSec + 60L * (tempMin + 60 * tempHour);
-					_timeStep = new OhTime(sec, tempFrac);
-					if(_timeStep.toDouble() <= 0) {
+					timeStep = new OhTime(sec, tempFrac);
+					if(timeStep.toDouble() <= 0) {
 						StringWriter errSw = new StringWriter();
 						errSw.Write("OHyMoSj pause:" + OhObject.NEWLINE);
 						errSw.Write("You inpupted:   " + replyStr + OhObject.NEWLINE);
@@ -784,9 +773,9 @@ namespace OhymosNet {
 					long s = Int64.Parse(tokenizer.NextToken());
 					double f = Double.Parse(tokenizer.NextToken());
 					OhTimePoint aTime = new OhTimePoint(y, s, f);
-					_timeStep = OhTimePoint.sub(aTime,
+					timeStep = OhTimePoint.sub(aTime,
 						_currentTime);
-					if(_timeStep.toDouble() <= 0) {
+					if(timeStep.toDouble() <= 0) {
 						OhInterface.pause("OHyMoS.NET pause:" + OhObject.NEWLINE
 							+ "You inputed:   " + replyStr + OhObject.NEWLINE
 							+ "But this produces non-positive time step");
@@ -801,7 +790,7 @@ namespace OhymosNet {
 					OhInterface.pause("# Invalid input" + OhObject.NEWLINE);
 				}
 			}
-			return _timeStep;
+			return timeStep;
 		}
 
 		//-- mcalculation process ---------------------//
