@@ -63,7 +63,7 @@ namespace OhymosNet
 		/// <returns>入力された文字列をDataConnectionTypeのArrayListにしたもの</returns>
 		public static ArrayList parseDctVec(String aStr)
 		{
-			int lTemp = 0;
+			int lSize = 0;
 			// The first token is the element count, followed by that many type numbers.
 			ArrayList lAryList = ArrayList.Synchronized(new ArrayList());
 			Tokenizer lToker = new Tokenizer(aStr);
@@ -71,14 +71,13 @@ namespace OhymosNet
 			try {
 				// Missing or non-numeric tokens surface as exceptions from int.Parse; a count of 0
 				// gives an empty list, which getData cannot index.
-				lTemp = int.Parse(lToker.NextToken());
+				lSize = int.Parse(lToker.NextToken());
 			} catch(FormatException e) { throw e; }
 
-			if (lTemp < 0) throw new FormatException("negative vector size");
+			if (lSize < 0) throw new FormatException("negative vector size");
 
-			for (int i = 0; i < lTemp; i++) {
-				int n = 0;
-				n = int.Parse(lToker.NextToken());
+			for (int i = 0; i < lSize; i++) {
+				int n = int.Parse(lToker.NextToken());
 				// Each number must lie in 0..NumOfDCT-1; NOINTP parses here, but getData and
 				// getDataSum reject it.
 				if (0 <= n && n < NumOfDCT) {

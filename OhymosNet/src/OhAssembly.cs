@@ -186,7 +186,7 @@ namespace OhymosNet
       foreach (KeyValuePair<string, Assembly> pair in sdic)
       {
         string key = pair.Key;
-        string value = (pair.Value).Location;
+        string value = pair.Value.Location;
         Match m_class = res_classname.Match(key);
         Match m_dll = res_dll_filename.Match(value);
         // Only classes in the OhymosNet namespace are listed, and only when their assembly path
@@ -194,8 +194,8 @@ namespace OhymosNet
         if (m_class.Success && m_dll.Success)
         {
           // Column widths for OhAllignText: the second column starts at position 30.
-          int[] buf = new int[2]; buf[1] = 30;
-          OhAllignText aat = new OhAllignText(buf);
+          int[] tabPositions = new int[2]; tabPositions[1] = 30;
+          OhAllignText aat = new OhAllignText(tabPositions);
           aat.clear();
           aat.put(m_class.Groups[2].ToString());
           aat.nextColumn();

@@ -28,14 +28,14 @@ namespace OhymosNet
 
 			try
 			{
-				OhStringReader isssReader = new OhStringReader(aDataStr);
+				OhStringReader sr = new OhStringReader(aDataStr);
 
 				// double.Parse follows the current culture, as does the text written by the
 				// methods below.
-				_dataTime.Year = int.Parse(isssReader.readWord());
-				_dataTime.Tsec = long.Parse(isssReader.readWord());
-				_dataTime.Frac = double.Parse(isssReader.readWord());
-				dataValue = double.Parse(isssReader.readWord());
+				_dataTime.Year = int.Parse(sr.readWord());
+				_dataTime.Tsec = long.Parse(sr.readWord());
+				_dataTime.Frac = double.Parse(sr.readWord());
+				dataValue = double.Parse(sr.readWord());
 			}
 			catch (IOException e)
 			{

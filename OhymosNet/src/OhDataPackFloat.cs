@@ -48,11 +48,11 @@ namespace OhymosNet
             // Parse failures are written to the console and thrown on.
             try
             {
-                OhStringReader OhSReader = new OhStringReader(aDataStr);
-                _dataTime.Year = int.Parse(OhSReader.readWord());
-                _dataTime.Tsec = long.Parse(OhSReader.readWord());
-                _dataTime.Frac = double.Parse(OhSReader.readWord());
-                dataValue = float.Parse(OhSReader.readWord());
+                OhStringReader sr = new OhStringReader(aDataStr);
+                _dataTime.Year = int.Parse(sr.readWord());
+                _dataTime.Tsec = long.Parse(sr.readWord());
+                _dataTime.Frac = double.Parse(sr.readWord());
+                dataValue = float.Parse(sr.readWord());
             }
             catch (IOException ioe)
             {

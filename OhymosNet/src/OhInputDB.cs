@@ -106,9 +106,7 @@ namespace OhymosNet
 				ohSR.skipWhites();
                 // The third item in the file is a line of time column names separated by spaces.
                 // Repeated spaces are ignored.
-                string[] temptimeColumns = ohSR.ReadLine().Split(new string[] { " " }, StringSplitOptions.RemoveEmptyEntries);
-                _timeColumns = new String[temptimeColumns.Length];
-                temptimeColumns.CopyTo(_timeColumns, 0);
+                _timeColumns = ohSR.ReadLine().Split(new string[] { " " }, StringSplitOptions.RemoveEmptyEntries);
 				// For example, 6 names give SEC and 2 give TSEC. A count of 1 or more than 6 gives
 				// a value that is not named in the enum, and convertDateTime then throws.
 				_inputDateType = (InputDateType) _timeColumns.Length;
@@ -263,10 +261,10 @@ namespace OhymosNet
 		/// <returns> Return </returns>
 		public IOhTimePointImmutable convertDateTime(DataRow aDr)
 		{
-			int yea = 0;
-			int mont = 0;
-			int da = 0;
-			int hou = 0;
+			int year = 0;
+			int month = 0;
+			int day = 0;
+			int hour = 0;
 			int min = 0;
 			int sec = 0;
 			long tSec = 0;
@@ -278,45 +276,45 @@ namespace OhymosNet
             switch (_inputDateType)
 			{
                 case InputDateType.SEC:
-                    yea = (int)aDr[0];
-                    mont = (int)aDr[1];
-                    da = (int)aDr[2];
-                    hou = (int)aDr[3];
+                    year = (int)aDr[0];
+                    month = (int)aDr[1];
+                    day = (int)aDr[2];
+                    hour = (int)aDr[3];
                     min = (int)aDr[4];
                     sec = (int)aDr[5];
-                    result = new OhTimePoint(yea, mont, da, hou, min, sec);
+                    result = new OhTimePoint(year, month, day, hour, min, sec);
                     break;
 
                 case InputDateType.MIN:
-                    yea = (int)aDr[0];
-                    mont = (int)aDr[1];
-                    da = (int)aDr[2];
-                    hou = (int)aDr[3];
+                    year = (int)aDr[0];
+                    month = (int)aDr[1];
+                    day = (int)aDr[2];
+                    hour = (int)aDr[3];
                     min = (int)aDr[4];
-                    result = new OhTimePoint(yea, mont, da, hou, min, sec);
+                    result = new OhTimePoint(year, month, day, hour, min, sec);
                     break;
 
                 case InputDateType.HOUR:
-                    yea = (int)aDr[0];
-                    mont = (int)aDr[1];
-                    da = (int)aDr[2];
-                    hou = (int)aDr[3];
-                    result = new OhTimePoint(yea, mont, da, hou, min, sec);
+                    year = (int)aDr[0];
+                    month = (int)aDr[1];
+                    day = (int)aDr[2];
+                    hour = (int)aDr[3];
+                    result = new OhTimePoint(year, month, day, hour, min, sec);
                     break;
 
                 case InputDateType.DAY:
-                    yea = (int)aDr[0];
-                    mont = (int)aDr[1];
-                    da = (int)aDr[2];
-                    result = new OhTimePoint(yea, mont, da, hou, min, sec);
+                    year = (int)aDr[0];
+                    month = (int)aDr[1];
+                    day = (int)aDr[2];
+                    result = new OhTimePoint(year, month, day, hour, min, sec);
                     break;
 
                 case InputDateType.TSEC:
-                    yea = (int)aDr[0];
+                    year = (int)aDr[0];
                     // In TSEC format the second column must hold a 64-bit integer. The other
                     // formats cast every field to int.
                     tSec = (long)aDr[1];
-                    result = new OhTimePoint(yea, tSec);
+                    result = new OhTimePoint(year, tSec);
                     break;
                 default:
                     throw new OhError("Undefined format is used.");

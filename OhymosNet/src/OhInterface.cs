@@ -54,7 +54,7 @@ namespace OhymosNet
         Console.Out.WriteLine("Hit return key: ");
         TextReader stdin = Console.In;
         try {
-          string s = stdin.ReadLine();
+          stdin.ReadLine();
         } catch (System.IO.IOException e){
           throw new OhError("Quit.");
         }

@@ -15,7 +15,7 @@ namespace OhymosNet
 		/// </summary>
 		public void  removeRange(int aFrom, int aTo)
 		{
-			this.RemoveRange(aFrom, (aTo) - (aFrom));
+			this.RemoveRange(aFrom, aTo - aFrom);
 		}
 	}	
 }

@@ -135,14 +135,11 @@ namespace OhymosNet
 				// Starts at the maximum so that the first receiver always replaces it, giving the
 				// minimum over all receivers.
 				IOhTimePointImmutable result = OhTimePoint.OhTimePointMax;
-				IOhTimePointImmutable aTemp = new OhTimePoint();     
 				for (int i = 0; i < _numberOfReceivers; i++)
 				{
-					object aPort ;
-					aPort = _receiverArray[i];
-					aTemp = ((OhPort) aPort).NecessaryTimeFrom;
-					if (aTemp.CompareTo(result) < 0)
-						   result = aTemp;
+					IOhTimePointImmutable time = ((OhPort) _receiverArray[i]).NecessaryTimeFrom;
+					if (time.CompareTo(result) < 0)
+						   result = time;
 				}
 				return result;
 			}
@@ -162,14 +159,11 @@ namespace OhymosNet
 				// Starts at the minimum so that the result ends as the latest NecessaryTimeTo
 				// among the receivers.
 				IOhTimePointImmutable result = OhTimePoint.OhTimePointMin;
-				IOhTimePointImmutable aTemp = new OhTimePoint();     
 				for (int i = 0; i < _numberOfReceivers; i++)
 				{
-					object aPort;
-					aPort = _receiverArray[i];
-					aTemp = ((OhPort) aPort).NecessaryTimeTo;
-					if (aTemp.CompareTo(result) > 0)
-						   result = aTemp;
+					IOhTimePointImmutable time = ((OhPort) _receiverArray[i]).NecessaryTimeTo;
+					if (time.CompareTo(result) > 0)
+						   result = time;
 				}
 				return result;  
 			}

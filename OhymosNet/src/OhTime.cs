@@ -289,8 +289,7 @@ namespace OhymosNet
 		public Object Clone()
 		{
 			try {
-				OhTime x = (OhTime ) MemberwiseClone();
-				return x;
+				return MemberwiseClone();
 			} catch (Exception cnse) {
 				// Can't happen.
 				throw new ApplicationException ("This should never happen!");

@@ -337,8 +337,7 @@ namespace OhymosNet
 		{
 			// Goes through the checking constructor, so Clone throws if _tsec is outside the year
 			// range the year allows.
-			System.Object o = new OhTimePoint(_year, _tsec, _frac);
-			return o;
+			return new OhTimePoint(_year, _tsec, _frac);
 		}
 
 
@@ -467,12 +466,12 @@ namespace OhymosNet
 			tsec -= nn * 60;
 			ss = tsec;
 
-			ts [0] = yy;
-			ts [1] = mm;
-			ts [2] = dd;
-			ts [3] = hh;
-			ts [4] = nn;
-			ts [5] = ss;
+			ts [YEAR] = yy;
+			ts [MONTH] = mm;
+			ts [DAY] = dd;
+			ts [HOUR] = hh;
+			ts [MINUTE] = nn;
+			ts [SECOND] = ss;
 
 			return ts;
 		}
@@ -651,7 +650,7 @@ namespace OhymosNet
 		/// </summary>
 		/// <param name="aT"></param>
 		/// <param name="bT"></param>
-		public static OhTime sub(OhymosNet.IOhTimePointImmutable aT, OhymosNet.IOhTimePointImmutable bT)
+		public static OhTime sub(IOhTimePointImmutable aT, IOhTimePointImmutable bT)
 		{
 			// The difference is built from whole years plus the difference of the seconds in the
 			// year; the fractions are added last.
@@ -789,7 +788,7 @@ namespace OhymosNet
 		public virtual String toCalendarString()
 		{
 			int[] ts = toCalendarArray();
-			System.DateTime dt = new System.DateTime(ts[0], ts[1], ts[2], ts[3], ts[4], ts[5]);
+			System.DateTime dt = new System.DateTime(ts[YEAR], ts[MONTH], ts[DAY], ts[HOUR], ts[MINUTE], ts[SECOND]);
 			return dt.ToString("yyyyMMddHHmmss") + " " + _frac;
 		}
 

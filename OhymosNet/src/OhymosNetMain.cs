@@ -92,7 +92,7 @@ namespace OhymosNet {
                 Console.Out.WriteLine("いまから計算します。Return キーを押してください。");
                 // Input is read through the shared Console.In, as every later prompt is; the line
                 // read is discarded and serves only to wait for the Return key.
-                var check = Console.In.ReadLine(); // 押下を待つための入力
+                Console.In.ReadLine(); // 押下を待つための入力
                 Console.Out.WriteLine("Wait. Now, I am working.");
                 //------------------------------------------------------------------
                 // システムの構築とパラメータファイルの読込

@@ -16,24 +16,24 @@ namespace OhymosNet
         /// </summary>
         public override void init(string aObjName, int aObjNum, OhStreamReader aSr)
         {
-            int a;
-            int b;
+            int numOfUpIn;
+            int numOfLateralIn;
             try
             {
                 aSr.skipWhites();
-                a = Int32.Parse(aSr.readWord());
+                numOfUpIn = Int32.Parse(aSr.readWord());
                 aSr.skipWhites();
-                b = Int32.Parse(aSr.readWord());
+                numOfLateralIn = Int32.Parse(aSr.readWord());
             }
-            catch (System.IO.IOException ioe)
+            catch (System.IO.IOException)
             {
                 throw new OhError(oPrintString("\t"));
             }
-            catch (System.FormatException fe)
+            catch (System.FormatException)
             {
                 throw new OhError(oPrintString("\t"));
             }
-            this.init(aObjName, aObjNum, null, a, b);
+            this.init(aObjName, aObjNum, null, numOfUpIn, numOfLateralIn);
         }
 
         protected internal int _numOfUpIn;
@@ -194,28 +194,28 @@ namespace OhymosNet
         /// </summary>
         public override void setInitialState(OhStreamReader aSr)
         {
-            int i = 0;
+            int year = 0;
             long tsec = 0L;
             double frac = 0.0D;
             try
             {
                 aSr.skipWhites();
-                i = Int32.Parse(aSr.readWord());
+                year = Int32.Parse(aSr.readWord());
                 tsec = Int64.Parse(aSr.readWord());
                 frac = Double.Parse(aSr.readWord());
             }
-            catch (System.IO.IOException ioe)
+            catch (System.IO.IOException)
             {
                 throw new OhError("Error in setInitialState().", oPrintString("\t"));
             }
-            catch (System.FormatException fe)
+            catch (System.FormatException)
             {
                 throw new OhError("Error in setInitialState().", oPrintString("\t"));
             }
             // A year of 0 or less keeps the existing current time.
-            if (i > 0)
+            if (year > 0)
             {
-                this._currentTime = new OhTimePoint(i, tsec, frac);
+                this._currentTime = new OhTimePoint(year, tsec, frac);
             }
             int idt = 0;
             try
@@ -223,11 +223,11 @@ namespace OhymosNet
                 aSr.skipWhites();
                 idt = Int32.Parse(aSr.readWord());
             }
-            catch (System.IO.IOException fe)
+            catch (System.IO.IOException)
             {
                 throw new OhError("Error in setInitialState().", oPrintString("\t"));
             }
-            catch (System.FormatException fe)
+            catch (System.FormatException)
             {
                 throw new OhError("Error in setInitialState().", oPrintString("\t"));
             }
@@ -242,17 +242,17 @@ namespace OhymosNet
                 }
                 else
                 {
-                    for (int i2 = 1; i2 <= this._numOfSepStream; i2++)
+                    for (int i = 1; i <= this._numOfSepStream; i++)
                     {
-                        this._qCrnt[i2] = Double.Parse(aSr.readWord());
+                        this._qCrnt[i] = Double.Parse(aSr.readWord());
                     }
                 }
             }
-            catch (System.IO.IOException fe)
+            catch (System.IO.IOException)
             {
                 throw new OhError("Error in setInitialState().", oPrintString("\t"));
             }
-            catch (System.FormatException fe)
+            catch (System.FormatException)
             {
                 throw new OhError("Error in setInitialState().", oPrintString("\t"));
             }
@@ -270,12 +270,11 @@ namespace OhymosNet
                 this._qCrnt[0] = 0.0D;
                 if (this._isdt == InitialStateDataType.ONLY_DOWN_STREAM_END)
                 {
-                    i = 0;
                     for (i = 1; i < this._numOfSepStream; i++)
                     {
                         // Linear fill from 0 at the head to the end value. With N = 4 and an end
                         // value of 8, the nodes are 0, 2, 4, 6, 8.
-                        this._qCrnt[i] = this._qCrnt[this._numOfSepStream] * (double)i / (double)this._numOfSepStream;
+                        this._qCrnt[i] = this._qCrnt[this._numOfSepStream] * i / this._numOfSepStream;
                     }
                 }
             }
@@ -294,12 +293,11 @@ namespace OhymosNet
                 this._qCrnt[0] = q;
                 if (this._isdt == InitialStateDataType.ONLY_DOWN_STREAM_END)
                 {
-                    i = 0;
                     for (i = 0; i < this._numOfSepStream; i++)
                     {
                         // Linear fill from the upstream sum q to the end value. With N = 4, q = 4
                         // and an end value of 8, the nodes are 4, 5, 6, 7, 8.
-                        this._qCrnt[i] = (this._qCrnt[this._numOfSepStream] * (double)i + q * (double)(this._numOfSepStream - i)) / (double)this._numOfSepStream;
+                        this._qCrnt[i] = (this._qCrnt[this._numOfSepStream] * i + q * (this._numOfSepStream - i)) / this._numOfSepStream;
                     }
                 }
             }
@@ -326,7 +324,7 @@ namespace OhymosNet
         /// </summary>
         public override OhTime calculateTimeStep()
         {
-            return new OhTime((double)this._dt);
+            return new OhTime(this._dt);
         }
 
         public override bool canYouCalculate() { return this.canYouCalculate0(); }
@@ -354,7 +352,7 @@ namespace OhymosNet
                 // The upstream boundary uses point values at the end of the step, not means.
                 this._qNext[0] += this._cUpIn[i] * this._rpUpIn[i].getData(tNext);
             }
-            double aCapa, intMid, y1;
+            double aCapa;
             // This is the power-law exponent. For example, m = 5/3 gives 0.4.
             double mm1dm = (this._m - 1.0D) / this._m;
             // Sections are solved from upstream down, because each one needs qNext[i-1] already

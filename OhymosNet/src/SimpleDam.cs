@@ -169,15 +169,15 @@ namespace OhymosNet
 		/// <summary>
 		/// Sets the parameter.
 		/// </summary>
-		/// <param name="aSw">The file stream reader.</param>
-		public override void setParameter(OhStreamReader aSw)
+		/// <param name="aSr">The file stream reader.</param>
+		public override void setParameter(OhStreamReader aSr)
 		{
 			double dtSec = 0;
 
 			try {
-				_qPass = Double.Parse(aSw.readWord());
-				_ratio = Double.Parse(aSw.readWord());
-				dtSec = Double.Parse(aSw.readWord());
+				_qPass = Double.Parse(aSr.readWord());
+				_ratio = Double.Parse(aSr.readWord());
+				dtSec = Double.Parse(aSr.readWord());
 
 				_dt= new OhTime( dtSec );
 
@@ -207,7 +207,7 @@ namespace OhymosNet
 			if (_numberOfRp > 0) {
 				for (int i=0; i<_numberOfRp; ++i) {
 					try {
-						_cRp[i] = Double.Parse(aSw.readWord());
+						_cRp[i] = Double.Parse(aSr.readWord());
 					} catch(IOException e) {
 						throw new OhError(oPrintString("\t"));
 					} catch(FormatException) {
@@ -223,11 +223,9 @@ namespace OhymosNet
 		/// <param name="aSw">The file stream writer.</param>
 		public virtual void saveParameter(StreamWriter aSw)
 		{
-			StreamWriter sw = aSw;
-
 			// Writes the scalar parameters and then the coefficients on a second line, the layout
 			// setParameter reads.
-			sw.Write(_qPass+" "+_ratio+" "+_dt+NEWLINE);
+			aSw.Write(_qPass+" "+_ratio+" "+_dt+NEWLINE);
 			for (int i=0; i<_numberOfRp; i++) {
 				aSw.Write(_cRp[i]+" ");
 			}
