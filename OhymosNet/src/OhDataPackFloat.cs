@@ -103,7 +103,7 @@ namespace OhymosNet
         public override object Clone()
         {
             // The copying constructor gives the clone an independent time point.
-            OhDataPackFloat dp = new OhDataPackFloat((IOhTimePointImmutable)this._dataTime, this._dataValue);
+            OhDataPackFloat dp = new OhDataPackFloat(this._dataTime, this._dataValue);
             return dp;
         }
 

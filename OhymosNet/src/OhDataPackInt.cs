@@ -114,7 +114,7 @@ namespace OhymosNet
         /// </summary>
         public virtual void multiply(double aFactor)
         {
-            this._dataValue = (int)((double)this._dataValue * aFactor);
+            this._dataValue = (int)(this._dataValue * aFactor);
         }
 
         public override string ToString()

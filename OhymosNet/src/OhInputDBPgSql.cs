@@ -51,12 +51,12 @@ namespace OhymosNet
                 // used on the next try. Name and number are restored from the saved copies.
                 if (flag)
                 {
-                    var dbfileOhStreamReader = new OhStreamReader(_dbFile);
+                    var dbFileReader = new OhStreamReader(_dbFile);
                     var tableName = _objectName;
                     var number = _objectNumber;
                     _objectName = null;
                     _objectNumber = -1;
-                    init(tableName, number, dbfileOhStreamReader);
+                    init(tableName, number, dbFileReader);
                 }
                 var connectionStringBuilder = new NpgsqlConnectionStringBuilder();
                 connectionStringBuilder["Server"] = _serverName;

@@ -48,7 +48,7 @@ namespace OhymosNet
 		public override void  parseSpecLine(String aSpecLine)
 		{
 			Regex pat0 = new Regex("(\\w+) ");
-			Match m = pat0.Match(aSpecLine.Substring(3, (aSpecLine.Length) - (3)));
+			Match m = pat0.Match(aSpecLine.Substring(3, aSpecLine.Length - 3));
 			if (m.Success)
 			{
 				String keyw = m.Groups[1].ToString();

@@ -166,7 +166,7 @@ namespace OhymosNet
 							{
 								if (_treatCommentP && (ch == '#'))
 								{
-									_nextLine = _nextLine.Substring(0, (i) - (0));
+									_nextLine = _nextLine.Substring(0, i);
 									break;
 								}
 							}
@@ -239,7 +239,7 @@ namespace OhymosNet
 			String ret = res;
 			if (res != null)
 			{
-				ret = res.Substring(_ipos, (res.Length) - (_ipos));
+				ret = res.Substring(_ipos, res.Length - _ipos);
 				setNextLine();
 			}
 			else
@@ -333,7 +333,7 @@ namespace OhymosNet
 				}
 
 				// Form substring
-				String retStr = _nextLine.Substring(_ipos, (i) - (_ipos));
+				String retStr = _nextLine.Substring(_ipos, i - _ipos);
 				_ipos = i;				
 				return retStr;
 			}

@@ -79,7 +79,7 @@ namespace OhymosNet
 							{
 								if (_treatCommentP && (ch == '#'))
 								{
-									_nextLine = _nextLine.Substring(0, (i) - (0));
+									_nextLine = _nextLine.Substring(0, i);
 									break;
 								}
 							}
@@ -145,7 +145,7 @@ namespace OhymosNet
 			String ret = res;
 			if (res != null)
 			{
-				ret = res.Substring(_ipos, (res.Length) - (_ipos));
+				ret = res.Substring(_ipos, res.Length - _ipos);
 				setNextLine();
 			}
 			else
@@ -235,7 +235,7 @@ namespace OhymosNet
 				}
 
 				// Form substring
-				String retStr = _nextLine.Substring(_ipos, (i) - (_ipos));
+				String retStr = _nextLine.Substring(_ipos, i - _ipos);
 				_ipos = i;				
 				return retStr;
 			}
