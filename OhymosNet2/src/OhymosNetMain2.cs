@@ -1,6 +1,4 @@
 using System;
-using System.IO;
-using System.Text;
 
 namespace OhymosNet
 {
@@ -122,7 +120,7 @@ namespace OhymosNet
 			try
 			{
 				Console.Out.WriteLine("いまから計算します。Return キーを押してください。");
-				String ret = Console.ReadLine();
+				Console.ReadLine();
 				
 				Console.Out.WriteLine("Wait. Now, I am working.");
 
