@@ -15,7 +15,7 @@ namespace OhymosNet.Tests
 		public static readonly string Bin = AppContext.BaseDirectory;
 
 		/// <summary>The element library's own output folder, for OHYMOS_LIB.</summary>
-		public static readonly string LibDir = Path.GetFullPath(Path.Combine(Bin, "../../../../003_OhymosNet/bin",
+		public static readonly string LibDir = Path.GetFullPath(Path.Combine(Bin, "../../../../PowerLawKinematicWaveJ/bin",
 			new DirectoryInfo(Bin).Parent.Name, "net10.0"));
 
 		/// <summary>A new temporary folder holding a copy of the example and of the test data.</summary>
