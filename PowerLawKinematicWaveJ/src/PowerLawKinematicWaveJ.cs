@@ -39,14 +39,14 @@ namespace OhymosNet
 		/// </summary>
 		public override void init(string aObjName, int aObjNum, OhStreamReader aSr)
 		{
-			int a;
-			int b;
+			int numOfUpIn;
+			int numOfLateralIn;
 			try
 			{
 				aSr.skipWhites();
-				a = Int32.Parse(aSr.readWord());
+				numOfUpIn = Int32.Parse(aSr.readWord());
 				aSr.skipWhites();
-				b = Int32.Parse(aSr.readWord());
+				numOfLateralIn = Int32.Parse(aSr.readWord());
 			}
 			catch (System.IO.IOException)
 			{
@@ -56,7 +56,7 @@ namespace OhymosNet
 			{
 				throw new OhError(oPrintString("\t"));
 			}
-			init(aObjName, aObjNum, null, a, b);
+			init(aObjName, aObjNum, null, numOfUpIn, numOfLateralIn);
 		}
 		/// <summary>
 		/// Negative input counts are treated as zero; ports are created before the base init reads
@@ -103,7 +103,7 @@ namespace OhymosNet
 			_rpUpIn = null;
 			_rpLateralIn = null;
 			_className = "PowerLawKinematicWaveJ";
-		} // PowerLawKinematicWave0
+		} // PowerLawKinematicWaveJ
 		public PowerLawKinematicWaveJ(string aObjName, int aObjNum, string aDataStr, int aNumOfUpIn, int aNumOfLateralIn
 		)
 		{
@@ -115,7 +115,7 @@ namespace OhymosNet
 			_rpLateralIn = null;
 			_className = "PowerLawKinematicWaveJ";
 			init(aObjName, aObjNum, aDataStr, aNumOfUpIn, aNumOfLateralIn);
-		} // PowerLawKinematicWave
+		} // PowerLawKinematicWaveJ
 		public override void registerReceivePorts()
 		{
 			for (int i = 0; i < _numOfUpIn; i++)
@@ -330,5 +330,5 @@ namespace OhymosNet
 		{
 			return base.MemberwiseClone();
 		}
-	} // PowerLawKinematicWave
+	} // PowerLawKinematicWaveJ
 } // end of namespace
