@@ -782,7 +782,7 @@ namespace OhymosNet{
 		    OhElement inst2 = ((str_2[0] == 'c')?
 				       _elements[id2] : _iterators[id2]
 				       );
-		    // inst2 is registered on inst1 with number; the direction matters.
+		    // inst2 is registered on inst1 under that number; the direction matters.
 		    inst1.register(inst2,number);
 		}
 	    }
